@@ -9,7 +9,7 @@ namespace SelviDor
     [Cmdlet(VerbsCommunications.Disconnect, "HPBIOSAllConnection")]
     public class DisconnectHPBIOSAllConnection : HPBIOSCmdletBase
     {
-        private DisconnectHPBIOSAllConnection()
+        public DisconnectHPBIOSAllConnection()
         {
             CmdletType = HPBIOSCmdletType.HPBIOSCmdletType_DISCONNECTHPBIOSALLCONNECTION;
         }

@@ -1130,7 +1130,7 @@ namespace SelviDor
                             HPRESTSchemaData.RESTAttribute repattr = lorestattribute[0];
 
                             // Representative must be an enumeration.
-                            if(repattr.Type != HPRESTSchemaData.RESTAttribute.RESTType.ENUMERATION ||
+                            if(repattr.Type != HPRESTSchemaData.RESTAttribute.RESTAttributeType.Enumeration ||
                                 conrepsec.sectionType != ConrepSection.SectionType.ENUM)
                             {
                                 // Logged when the representative REST attribute is not an
@@ -1172,7 +1172,7 @@ namespace SelviDor
                             }
                             // Always true here, since the same pair of conditions failing already
                             // led to continue above.
-                            if(repattr.Type == HPRESTSchemaData.RESTAttribute.RESTType.ENUMERATION &&
+                            if(repattr.Type == HPRESTSchemaData.RESTAttribute.RESTAttributeType.Enumeration &&
                                 conrepsec.sectionType == ConrepSection.SectionType.ENUM)
                             {
                                 // Accumulators start empty.
@@ -1252,7 +1252,7 @@ namespace SelviDor
 
 
                             }
-                            else if(repattr.Type == HPRESTSchemaData.RESTAttribute.RESTType.ENUMERATION ||
+                            else if(repattr.Type == HPRESTSchemaData.RESTAttribute.RESTAttributeType.Enumeration ||
                                 conrepsec.sectionType == ConrepSection.SectionType.ENUM)
                             {
                                 // Logged when only one side is an enumeration.

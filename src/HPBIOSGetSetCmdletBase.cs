@@ -529,7 +529,7 @@ namespace SelviDor
         /// <returns></returns>
         protected bool CheckInputByServSpecific(HPBIOSSSHConnectionRecord oar,
                                                         string paraName,
-                                                        int[] limitedNotCheckPlat)
+                                                        params int[] limitedNotCheckPlat)
         {
             // Checks the parameter value against the target platform's schema. Without an RCU data
             // file, platforms above 8 use the REST schema unless 9 is in limitedNotCheckPlat, and

@@ -14,7 +14,7 @@ namespace SelviDor
     /// one server's failure does not stop the rest.
     /// </summary>
     [Cmdlet(VerbsCommon.Set, "CYBEZOMemoryChannel")]
-    public class SetCYBEZOMemoryChannel : CYBEZOGetSetCmdletBase
+    public class SetCYBEZOMemoryChannel : HPBIOSGetSetCmdletBase
     {
 
         private object m_MemoryChannelMode;
@@ -30,11 +30,11 @@ namespace SelviDor
 
         public SetCYBEZOMemoryChannel()
         {
-            CmdletType = CYBEZOCmdletType.CYBEZOCmdletType_SET;
+            CmdletType = HPBIOSCmdletType.HPBIOSCmdletType_SET;
         }
 
 
-        protected override void ProcessCommand(List<CYBEZORecord> CYBEZORecords)
+        protected override void ProcessCommand(List<HPBIOSRecord> CYBEZORecords)
         {
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
             {
@@ -55,7 +55,7 @@ namespace SelviDor
                                 List<String> lstGeneratedOutput = new List<string>();
                                 // The current settings are read before the new value is saved into
                                 // them.
-                                CYBEZONet.GetInstance().ExecuteGetCommand(oar);
+                                HPBIOSNet.GetInstance().ExecuteGetCommand(oar);
 
                                 bool result = false;
                                 oar.ConrepName.Add("Intel_Memory_Channel_Mode_Gen8");
@@ -75,10 +75,10 @@ namespace SelviDor
 
                             // The write happens only while nothing has marked the record as Error.
                             // A failed save skips it.
-                            if (oar.Status == SelviDortatus.Default)
+                            if (oar.Status == SelviDortatus.OK)
                             {
                                 String strMessage = "";
-                                CYBEZONet.GetInstance().ExecuteSetCommand(oar);
+                                HPBIOSNet.GetInstance().ExecuteSetCommand(oar);
 
                                 if (!CheckLoadConrepStatus(oar.Connection.ConnectionInfo.ConrepOutputFile, ref  strMessage))
                                 {
@@ -93,7 +93,7 @@ namespace SelviDor
                                 // message is already on the record.
                                 if (oar.ListMessage.Count == 0)
                                 {
-                                    oar.ListMessage.Add(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "MemoryChannelMode"));
+                                    oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "MemoryChannelMode"));
                                 }
                             }
                         }
@@ -102,7 +102,7 @@ namespace SelviDor
                     {
                         oar.ConrepName.Add("Intel_Memory_Channel_Mode_Gen8");
                         oar.Status = SelviDortatus.Error;
-                        oar.ListMessage.Add(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PROCESSOR_NOT_MEET_SET"), "MemoryChannelMode"));
+                        oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PROCESSOR_NOT_MEET_SET"), "MemoryChannelMode"));
                     }
                 }
                 catch (Exception ex)

@@ -14,7 +14,7 @@ namespace SelviDor
     /// before anything is read or written. Saved values are written with one final set per record.
     /// </summary>
     [Cmdlet(VerbsCommon.Set, "CYBEZOMemoryPower")]
-    public class SetCYBEZOMemoryPower : CYBEZOGetSetCmdletBase
+    public class SetCYBEZOMemoryPower : HPBIOSGetSetCmdletBase
     {
 
         private object m_MaximumMemoryBusFrequency;
@@ -71,18 +71,18 @@ namespace SelviDor
 
         public SetCYBEZOMemoryPower()
         {
-            CmdletType = CYBEZOCmdletType.CYBEZOCmdletType_SET;
+            CmdletType = HPBIOSCmdletType.HPBIOSCmdletType_SET;
         }
 
 
-        protected override void ProcessCommand(List<CYBEZORecord> CYBEZORecords)
+        protected override void ProcessCommand(List<HPBIOSRecord> CYBEZORecords)
         {
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
             {
                 try
                 {
                     // Generations below 8 reject ChannelInterleaving and MemoryPowerSavingsMode.
-                    int nServerPlatForm = CYBEZOUtil.GetServerPlatformNum(oar.Connection.ConnectionInfo.OriginatingPlatform);
+                    int nServerPlatForm = HPBIOSUtil.GetServerPlatformNum(oar.Connection.ConnectionInfo.OriginatingPlatform);
                     // Upper-cased and trimmed so the "INTEL" and "AMD" tests below match
                     // regardless of case or padding.
                     string strProcessMan = oar.Connection.ConnectionInfo.OriginatingProcessorManufacturer.ToUpper().Trim();
@@ -142,7 +142,7 @@ namespace SelviDor
                     {
                         if (strNotFoundServerPlatformParameter != null)
                         {
-                            oar.ListMessage.Add(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), strNotFoundServerPlatformParameter));
+                            oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), strNotFoundServerPlatformParameter));
                         }
                         continue;
                     }
@@ -164,7 +164,7 @@ namespace SelviDor
 
                     List<String> lstGeneratedOutput = new List<string>();
                     // The current settings are read once, before any value is saved.
-                    CYBEZONet.GetInstance().ExecuteGetCommand(oar);
+                    HPBIOSNet.GetInstance().ExecuteGetCommand(oar);
                     if (oar.Parameters["MaximumMemoryBusFrequency"] != null)
                     {
                         oar.ConrepName.Add("Maximum_Memory_Bus_Frequency");
@@ -190,13 +190,13 @@ namespace SelviDor
                                 if (oar.Parameters["MemoryInterleaving"] != null && strProcessMan.Contains("INTEL"))
                                 {
                                     String strMessage2 = "";
-                                    CYBEZONet.GetInstance().ExecuteSetCommand(oar);
+                                    HPBIOSNet.GetInstance().ExecuteSetCommand(oar);
                                     if (CheckLoadConrepStatus(oar.Connection.ConnectionInfo.ConrepOutputFile, ref  strMessage2))
                                     {
                                         // Rereads after the intermediate write so the
                                         // MemoryInterleaving save below starts from the updated
                                         // settings.
-                                        CYBEZONet.GetInstance().ExecuteGetCommand(oar);                                        
+                                        HPBIOSNet.GetInstance().ExecuteGetCommand(oar);                                        
                                     }
                                     else
                                     {
@@ -321,16 +321,16 @@ namespace SelviDor
                     // the record.
                     if (strNotMatchPlatformParameter != null && oar.ListMessage.Count == 0)
                     {
-                        oar.ListMessage.Add(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), strNotMatchPlatformParameter));
+                        oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), strNotMatchPlatformParameter));
                     }
 
                     // A single write covers all saved settings and is skipped if any save failed.
                     // Channel interleaving written by the intermediate step stays applied even
                     // then.
-                    if (oar.Status == SelviDortatus.Default)
+                    if (oar.Status == SelviDortatus.OK)
                     {
                         String strMessage = "";
-                        CYBEZONet.GetInstance().ExecuteSetCommand(oar);
+                        HPBIOSNet.GetInstance().ExecuteSetCommand(oar);
 
                         if (!CheckLoadConrepStatus(oar.Connection.ConnectionInfo.ConrepOutputFile, ref  strMessage))
                         {

@@ -12,7 +12,7 @@ namespace SelviDor
     /// Sets one setting, with no vendor or generation check in this cmdlet.
     /// </summary>
     [Cmdlet(VerbsCommon.Set, "CYBEZOMemoryProximityReportingForIO")]
-    public class SetCYBEZOMemoryProximityReportingForIO : CYBEZOGetSetCmdletBase
+    public class SetCYBEZOMemoryProximityReportingForIO : HPBIOSGetSetCmdletBase
     {
 
         private object m_MemoryProximityReportingForIO;
@@ -28,11 +28,11 @@ namespace SelviDor
 
         public SetCYBEZOMemoryProximityReportingForIO()
         {
-            CmdletType = CYBEZOCmdletType.CYBEZOCmdletType_SET;
+            CmdletType = HPBIOSCmdletType.HPBIOSCmdletType_SET;
         }
 
 
-        protected override void ProcessCommand(List<CYBEZORecord> CYBEZORecords)
+        protected override void ProcessCommand(List<HPBIOSRecord> CYBEZORecords)
         {
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
             {
@@ -45,7 +45,7 @@ namespace SelviDor
                     if (CheckInputByServSpecific(oar, "MemoryProximityReportingForIO"))
                     {
                         List<String> lstGeneratedOutput = new List<string>();
-                        CYBEZONet.GetInstance().ExecuteGetCommand(oar);
+                        HPBIOSNet.GetInstance().ExecuteGetCommand(oar);
                         // The parameter is optional. When it is null nothing is saved, and the
                         // write below still runs if Status is still Default.
                         if (oar.Parameters["MemoryProximityReportingForIO"] != null)
@@ -66,10 +66,10 @@ namespace SelviDor
                         }
 
 
-                        if (oar.Status == SelviDortatus.Default)
+                        if (oar.Status == SelviDortatus.OK)
                         {
                             String strMessage = "";
-                            CYBEZONet.GetInstance().ExecuteSetCommand(oar);
+                            HPBIOSNet.GetInstance().ExecuteSetCommand(oar);
 
                             if (!CheckLoadConrepStatus(oar.Connection.ConnectionInfo.ConrepOutputFile, ref  strMessage))
                             {
@@ -80,7 +80,7 @@ namespace SelviDor
                         else if (oar.ListMessage.Count == 0)
                         {
                             // Added only when no more specific message is already on the record.
-                            oar.ListMessage.Add(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "MemoryProximityReportingForIO"));
+                            oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "MemoryProximityReportingForIO"));
                         }
                     }
                 }

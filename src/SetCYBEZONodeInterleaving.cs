@@ -14,7 +14,7 @@ namespace SelviDor
     /// setting.
     /// </summary>
     [Cmdlet(VerbsCommon.Set, "CYBEZONodeInterleaving")]
-    public class SetCYBEZONodeInterleaving : CYBEZOGetSetCmdletBase
+    public class SetCYBEZONodeInterleaving : HPBIOSGetSetCmdletBase
     {
 
         private object m_NodeInterleaving;
@@ -30,11 +30,11 @@ namespace SelviDor
 
         public SetCYBEZONodeInterleaving()
         {
-            CmdletType = CYBEZOCmdletType.CYBEZOCmdletType_SET;
+            CmdletType = HPBIOSCmdletType.HPBIOSCmdletType_SET;
         }
 
 
-        protected override void ProcessCommand(List<CYBEZORecord> CYBEZORecords)
+        protected override void ProcessCommand(List<HPBIOSRecord> CYBEZORecords)
         {
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
             {
@@ -46,7 +46,7 @@ namespace SelviDor
                     {
                         bool result = false;
                         List<String> lstGeneratedOutput = new List<string>();
-                        CYBEZONet.GetInstance().ExecuteGetCommand(oar);
+                        HPBIOSNet.GetInstance().ExecuteGetCommand(oar);
 
                         // This vendor test uses ToUpper without Trim, the same as in
                         // InitInputMapping, so both choose the same conrep name.
@@ -91,10 +91,10 @@ namespace SelviDor
 
 
                         // The write happens only while nothing has marked the record as Error.
-                        if (oar.Status == SelviDortatus.Default)
+                        if (oar.Status == SelviDortatus.OK)
                         {
                             String strMessage = "";
-                            CYBEZONet.GetInstance().ExecuteSetCommand(oar);
+                            HPBIOSNet.GetInstance().ExecuteSetCommand(oar);
 
                             if (!CheckLoadConrepStatus(oar.Connection.ConnectionInfo.ConrepOutputFile, ref  strMessage))
                             {
@@ -109,7 +109,7 @@ namespace SelviDor
                             // message is already on the record.
                             if (oar.ListMessage.Count == 0)
                             {
-                                oar.ListMessage.Add(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "NodeInterleaving"));
+                                oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "NodeInterleaving"));
                             }
                         }
                     }

@@ -11,11 +11,11 @@ namespace SelviDor
     /// all, or none if any staging step failed.
     /// </summary>
     [Cmdlet(VerbsCommon.Set, "CYBEZOServerAvailability")]
-    public class SetCYBEZOServerAvailability : CYBEZOGetSetCmdletBase
+    public class SetCYBEZOServerAvailability : HPBIOSGetSetCmdletBase
     {
         public SetCYBEZOServerAvailability()
         {
-            this.CmdletType = CYBEZOCmdletType.CYBEZOCmdletType_SET;
+            this.CmdletType = HPBIOSCmdletType.HPBIOSCmdletType_SET;
         }
 
         private Object m_ASR;
@@ -140,7 +140,7 @@ namespace SelviDor
             set { m_AutomaticPowerOn = value; }
         }
 
-        protected override void ProcessCommand(List<CYBEZORecord> CYBEZORecords)
+        protected override void ProcessCommand(List<HPBIOSRecord> CYBEZORecords)
         {
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
             {
@@ -148,7 +148,7 @@ namespace SelviDor
                 {
                     // The platform number limits POSTF1Prompt below and picks the setting name for
                     // AutomaticPowerOn.
-                    int platformNum = CYBEZOUtil.GetServerPlatformNum(oar.Connection.ConnectionInfo.OriginatingPlatform);
+                    int platformNum = HPBIOSUtil.GetServerPlatformNum(oar.Connection.ConnectionInfo.OriginatingPlatform);
                     // This platform check runs before InitInputMapping, the per-server checks and
                     // the get command, so a refused POSTF1Prompt never reaches the server.
                     // Platform numbers up to 8 accept it.
@@ -158,7 +158,7 @@ namespace SelviDor
                         {
                             oar.ConrepName.Add("POST_F1_Prompt");
                             oar.Status = SelviDortatus.Error;
-                            oar.ListMessage.Add(string.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "POSTF1Prompt"));
+                            oar.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "POSTF1Prompt"));
                             break;
                         }
                     }
@@ -181,7 +181,7 @@ namespace SelviDor
                     // hands it to Result, and a failed save leaves Result as it was.
                     List<string> ListResultSet = new List<string>();
                     //Call get cmd to load conrep xml
-                    CYBEZONet.GetInstance().ExecuteGetCommand(oar);
+                    HPBIOSNet.GetInstance().ExecuteGetCommand(oar);
 
                     if (oar.Parameters["ASR"] != null)
                     {
@@ -380,7 +380,7 @@ namespace SelviDor
                     {
                         //Do Set is there is no error hanpened above
                         string loadResult = "";
-                        CYBEZONet.GetInstance().ExecuteSetCommand(oar);
+                        HPBIOSNet.GetInstance().ExecuteSetCommand(oar);
                         // The set command's result is read back from the output file. When loading
                         // failed, loadResult holds the message that is added to the record.
                         if (!CheckLoadConrepStatus(oar.Connection.ConnectionInfo.ConrepOutputFile, ref loadResult))
@@ -396,7 +396,7 @@ namespace SelviDor
                         // failParas fills its placeholder, for example "ASRTimeout, WakeOnLAN".
                         if (oar.ListMessage.Count == 0)
                         {
-                            oar.ListMessage.Add(string.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), failParas));
+                            oar.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), failParas));
                         }                       
                     }
                 }

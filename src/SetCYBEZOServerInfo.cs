@@ -11,11 +11,11 @@ namespace SelviDor
     /// failure stops the set command for the whole record.
     /// </summary>
     [Cmdlet(VerbsCommon.Set, "CYBEZOServerInfo")]
-    public class SetCYBEZOServerInfo : CYBEZOGetSetCmdletBase
+    public class SetCYBEZOServerInfo : HPBIOSGetSetCmdletBase
     {
         public SetCYBEZOServerInfo()
         {
-            this.CmdletType = CYBEZOCmdletType.CYBEZOCmdletType_SET;
+            this.CmdletType = HPBIOSCmdletType.HPBIOSCmdletType_SET;
         }
 
         private Object m_ServerName;
@@ -108,7 +108,7 @@ namespace SelviDor
             set { m_PowerOnLogo = value; }
         }
 
-        protected override void ProcessCommand(List<CYBEZORecord> CYBEZORecords)
+        protected override void ProcessCommand(List<HPBIOSRecord> CYBEZORecords)
         {
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
             {
@@ -125,12 +125,12 @@ namespace SelviDor
 
                     List<string> ListResultSet = new List<string>();
                     //Call get cmd to load conrep xml
-                    CYBEZONet.GetInstance().ExecuteGetCommand(oar);
+                    HPBIOSNet.GetInstance().ExecuteGetCommand(oar);
 
                     StringBuilder failParas = new StringBuilder();
                     // Here the platform number is read after the get command. It only selects
                     // setting names below.
-                    int platformNum = CYBEZOUtil.GetServerPlatformNum(oar.Connection.ConnectionInfo.OriginatingPlatform);
+                    int platformNum = HPBIOSUtil.GetServerPlatformNum(oar.Connection.ConnectionInfo.OriginatingPlatform);
                     if (oar.Parameters["ServerName"] != null)
                     {
                         bool bRet = false;
@@ -286,7 +286,7 @@ namespace SelviDor
                     {
                         string loadResult = "";
                         //Do Set is there is no error hanpened above
-                        CYBEZONet.GetInstance().ExecuteSetCommand(oar);
+                        HPBIOSNet.GetInstance().ExecuteSetCommand(oar);
                         // The set command's result is read back from the output file. When loading
                         // failed, loadResult holds the message that is added to the record.
                         if (!CheckLoadConrepStatus(oar.Connection.ConnectionInfo.ConrepOutputFile, ref loadResult))
@@ -301,7 +301,7 @@ namespace SelviDor
                         // failParas fills its placeholder, for example "ServerName, PowerOnLogo".
                         if (oar.ListMessage.Count == 0)
                         {
-                            oar.ListMessage.Add(string.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), failParas));
+                            oar.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), failParas));
                         }        
                     }
                 }

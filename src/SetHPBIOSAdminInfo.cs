@@ -223,7 +223,7 @@ namespace SelviDor
 
                     // The set is sent only when every supplied field saved. Fields left null are
                     // never added to ConrepName.
-                    if (oar.Status == SelviDortatus.Normal)
+                    if (oar.Status == SelviDortatus.OK)
                     {
                         strLoadConrepStatusMessage = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(oar);

@@ -115,7 +115,7 @@ namespace SelviDor
 
                     // The set is sent only if the save worked. The applied result is then read
                     // back from the conrep output file.
-                    if (oar.Status == SelviDortatus.Normal)
+                    if (oar.Status == SelviDortatus.OK)
                     {
                         strLoadConrepStatusMessage = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(oar);

@@ -78,7 +78,7 @@ namespace SelviDor
 
                         // The push's output file decides the final status and supplies the error
                         // text.
-                        if (sshConnectionRecord.Status == SelviDortatus.NoError)
+                        if (sshConnectionRecord.Status == SelviDortatus.OK)
                         {
                             ErrorMSg = "";
 

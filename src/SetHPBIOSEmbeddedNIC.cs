@@ -673,7 +673,7 @@ iSCSI Boot
                     // command is not run at all. By this point the values for the supported
                     // parameters have already been saved into the data file, whichever branch is
                     // taken.
-                    if (connToServer.Status == SelviDortatus.Null)
+                    if (connToServer.Status == SelviDortatus.OK)
                     {
                         message = "";
                         // Applies the edited data file to the server. The output file is then read

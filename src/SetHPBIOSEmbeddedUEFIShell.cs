@@ -88,7 +88,7 @@ namespace SelviDor
 
                     // Also reached with no value given. The push then runs without an edit from
                     // this cmdlet.
-                    if (sshConnectionRecord.Status == SelviDortatus.NoError)
+                    if (sshConnectionRecord.Status == SelviDortatus.OK)
                     {
                         ErrorMSg = "";
                         // push to get configured results

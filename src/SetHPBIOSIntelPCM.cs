@@ -77,7 +77,7 @@ namespace SelviDor
                         }
 
                         // if set execution status is still passed, get result and get result message values
-                        if (ConnectionRecord.Status == SelviDortatus.Passed)
+                        if (ConnectionRecord.Status == SelviDortatus.OK)
                         {
                             // Reached only when the save succeeded and nothing earlier set Error.
                             // msg receives any load failure text.

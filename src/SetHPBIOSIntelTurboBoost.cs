@@ -79,7 +79,7 @@ namespace SelviDor
                         }
 
                         // if set execution status is still passed, get result and get result message values
-                        if (ConnectionRecord.Status == SelviDortatus.Passed)
+                        if (ConnectionRecord.Status == SelviDortatus.OK)
                         {
                             string msg = "";
                             // set current parameter

@@ -88,7 +88,7 @@ namespace SelviDor
                         }
 
                         // if set execution status is still passed, get result and get result message values
-                        if (ConnectionRecord.Status == SelviDortatus.Passed)
+                        if (ConnectionRecord.Status == SelviDortatus.OK)
                         {
                             // Set runs only if the save succeeded and no earlier step set Error.
                             string msg = "";

@@ -379,7 +379,7 @@ namespace SelviDor
                     }
 
                     // Load new created conrep file to target server
-                    if ( connectionRecord.Status == SelviDortatus.Normal )
+                    if ( connectionRecord.Status == SelviDortatus.OK )
                     {
                         string strErrorMsg = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(connectionRecord);

@@ -459,7 +459,7 @@ namespace SelviDor
                     }
 
                     //  Perform the SET command
-                    if (oar.Status == SelviDortatus.Success)
+                    if (oar.Status == SelviDortatus.OK)
                     {
                         // The text from the conrep output check is returned through bmcMessage and
                         // becomes the record's message on failure.
@@ -561,7 +561,7 @@ namespace SelviDor
         }
         protected override void InitAllOtherParameterProperties()
         {
-            HPBIOSCmdletBase.ParameterDetail pDetail = new HPBIOSCmdletBase.ParameterDetail();
+            ParameterDetail pDetail = new ParameterDetail();
 
             pDetail = (ParameterDetail)this.m_InputData["IntelMinimumProcessorIdlePowerState"];
             // Not required, matching Mandatory = false on every property.
@@ -575,7 +575,7 @@ namespace SelviDor
             pDetail.parameterValidateValues.Add("C1E_State", "C1E_State");
             pDetail.parameterValidateValues.Add("No_C-States", "No_C-States");
 
-            pDetail = new HPBIOSCmdletBase.ParameterDetail();
+            pDetail = new ParameterDetail();
             pDetail = (ParameterDetail)this.m_InputData["AMDMinimumProcessorIdlePowerState"];
             pDetail.parameterNeedInput = false;
             pDetail.parameterValidateValues = new InsertedStringDictionary();
@@ -584,7 +584,7 @@ namespace SelviDor
             pDetail.parameterValidateValues.Add("C1E_State", "C1E_State");
             pDetail.parameterValidateValues.Add("No_C-States", "No_C-States");
             
-            pDetail = new HPBIOSCmdletBase.ParameterDetail();
+            pDetail = new ParameterDetail();
             pDetail = (ParameterDetail)this.m_InputData["MinimumProcessorIdlePowerPackageState"];
             pDetail.parameterNeedInput = false;
             pDetail.parameterValidateValues = new InsertedStringDictionary();
@@ -595,7 +595,7 @@ namespace SelviDor
             pDetail.parameterValidateValues.Add("Package_C3_State", "Package C3 State");
             pDetail.parameterValidateValues.Add("No_Package_State", "No_Package_State");
 
-            pDetail = new HPBIOSCmdletBase.ParameterDetail();
+            pDetail = new ParameterDetail();
             pDetail = (ParameterDetail)this.m_InputData["EnergyPerformanceBias"];
             pDetail.parameterNeedInput = false;
             pDetail.parameterValidateValues = new InsertedStringDictionary();
@@ -605,7 +605,7 @@ namespace SelviDor
             pDetail.parameterValidateValues.Add("Balanced_Power", "Balanced_Power");
             pDetail.parameterValidateValues.Add("Power_Savings_Mode", "Power_Savings_Mode");
 
-            pDetail = new HPBIOSCmdletBase.ParameterDetail();
+            pDetail = new ParameterDetail();
             pDetail = (ParameterDetail)this.m_InputData["DynamicPowerSavingsModeResponse"];
             pDetail.parameterNeedInput = false;
             pDetail.parameterValidateValues = new InsertedStringDictionary();
@@ -613,7 +613,7 @@ namespace SelviDor
             pDetail.parameterValidateValues.Add("Fast", "Fast");
             pDetail.parameterValidateValues.Add("Slow", "Slow");
 
-            pDetail = new HPBIOSCmdletBase.ParameterDetail();
+            pDetail = new ParameterDetail();
             pDetail = (ParameterDetail)this.m_InputData["CollaborativePowerControl"];
             pDetail.parameterNeedInput = false;
             pDetail.parameterValidateValues = new InsertedStringDictionary();

@@ -200,7 +200,7 @@ namespace SelviDor
                         }
 
                         //  Perform the SET command
-                        if (oar.Status == SelviDortatus.Success)
+                        if (oar.Status == SelviDortatus.OK)
                         {
                             // Reached only when every requested save succeeded; the record is then
                             // written in one SET.
@@ -280,7 +280,7 @@ namespace SelviDor
         }
         protected override void InitAllOtherParameterProperties()
         {
-            HPBIOSCmdletBase.ParameterDetail pDetail = (ParameterDetail)this.m_InputData["QPISnoopConfiguration"];
+            ParameterDetail pDetail = (ParameterDetail)this.m_InputData["QPISnoopConfiguration"];
             pDetail.parameterNeedInput = false;
             // These accepted values repeat the ValidateSet lists on the properties, so the two
             // must be kept in step.

@@ -2,7 +2,6 @@ using System;
 using System.Management.Automation;
 using System.Collections.Generic;
 
-using HPBIOS.XML;
 using Renci.SshNet;
 using SelviDor;
 
@@ -125,7 +124,7 @@ namespace SelviDor
                         }
                         
                         // If either value failed, nothing is sent to the server for this record.
-                        if (oar.Status == SelviDortatus.Success)
+                        if (oar.Status == SelviDortatus.OK)
                         {
                             string returnMessage = "";
                             // Finishing the set call does not mean success; the conrep output file

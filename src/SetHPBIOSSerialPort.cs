@@ -382,7 +382,7 @@ namespace SelviDor
 
                     // The set command is sent only if every staged save succeeded. A single
                     // failure means nothing is applied to this server.
-                    if (oar.Status == SelviDortatus.Success)
+                    if (oar.Status == SelviDortatus.OK)
                     {
                         String LoadConrepOutputMsg = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(oar);

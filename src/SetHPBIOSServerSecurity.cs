@@ -429,7 +429,7 @@ namespace SelviDor
                     // or a platform rejection means none of the values saved for this record reach
                     // the server. All values that did save go out together in this single
                     // ExecuteSetCommand call.
-                    if (entry.Status == SelviDortatus.IN_PROCESS)
+                    if (entry.Status == SelviDortatus.OK)
                     {
                         String errMsg = "";
 

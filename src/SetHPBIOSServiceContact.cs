@@ -239,7 +239,7 @@ namespace SelviDor
                     }
                     // The write happens only if every given value saved. A single failure means
                     // none of the values are sent.
-                    if (entry.Status == SelviDortatus.IN_PROCESS)
+                    if (entry.Status == SelviDortatus.OK)
                     {
                         String errMsg = "";
 

@@ -146,7 +146,7 @@ namespace SelviDor
                     // Empty status means no check or save failed, and only then is the
                     // configuration pushed to the server. The output of that load is then parsed
                     // for errors.
-                    if (r.Status == SelviDortatus.Empty)
+                    if (r.Status == SelviDortatus.OK)
                     {
                         String sError = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(r);

@@ -189,7 +189,7 @@ namespace SelviDor
                         }
                     }
 
-                    if (r.Status == SelviDortatus.Empty)
+                    if (r.Status == SelviDortatus.OK)
                     {
                         String sError1 = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(r);

@@ -300,7 +300,7 @@ namespace SelviDor
 
                     // Only a record with no failure reaches the set command. Its load output is
                     // then parsed and any error text is added to the messages.
-                    if (oar.Status == SelviDortatus.Empty)
+                    if (oar.Status == SelviDortatus.OK)
                     {
                         String sError1 = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(oar);

@@ -87,9 +87,9 @@ namespace SelviDor.BIOSCmdlets
                         hpbiosRecord.Status = SelviDortatus.Error;
                     }
 
-                    // Only a record still Idle is written to the server. A failed SaveAll sets
+                    // Only a record still OK is written to the server. A failed SaveAll sets
                     // Error, so a partial value is never applied.
-                    if (hpbiosRecord.Status == SelviDortatus.Idle)
+                    if (hpbiosRecord.Status == SelviDortatus.OK)
                     {
                         string strConrepOutput = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(hpbiosRecord);

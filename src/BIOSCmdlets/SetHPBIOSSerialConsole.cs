@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Text;
 
-using HPBIOS.Util;
-using HPBIOS.XML;
 using Renci.SshNet;
 using SelviDor;
 
@@ -115,7 +113,7 @@ namespace SelviDor.BIOSCmdlets
                     }
 
                     // The set is sent only when every given parameter was saved.
-                    if (oar.Status == SelviDortatus.Success)
+                    if (oar.Status == SelviDortatus.OK)
                     {
                         string returnMessage = "";
                         HPBIOSNet.GetInstance().ExecuteSetCommand(oar);

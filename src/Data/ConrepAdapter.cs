@@ -29,11 +29,11 @@ namespace SelviDor.Data
             {
                 if (!oar.Connection.Test())
                 {
-                    throw new Exception(CYBEZOSingletonResource.GetInstance().GetString("MSG_CONN_DISCONNECT"));
+                    throw new Exception(HPBIOSSingletonResource.GetInstance().GetString("MSG_CONN_DISCONNECT"));
                 }
 
                 oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
-                CYBEZOSingletonResource.GetInstance().WriteLog(String.Format("2Executing CONREP get operation to {0} and timestamp is {1}", oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
+                HPBIOSSingletonResource.GetInstance().WriteLog(String.Format("2Executing CONREP get operation to {0} and timestamp is {1}", oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
 
                 string timestamp = "_" + oar.Connection.ConnectionInfo.ExecutionTimeString;
                 string cmd = "";
@@ -41,14 +41,14 @@ namespace SelviDor.Data
                 bool RefreshOK = true;
                 //========================Get Conrep data ============================
                 //BIOS is accessible
-                if (oar.Connection.TargetType == CYBEZOTargetType.LocalHost)
+                if (oar.Connection.TargetType == HPBIOSTargetType.LocalHost)
                 {
                     cmd = "\"" + Path.Combine(oar.Connection.ConnectionInfo.ShareFolder, "scripts\\ForGetSet.bat") + "\" LocalHost " + timestamp + " CONREP_GET";
-                    CYBEZOUtil.RunCommandLine(cmd);
+                    HPBIOSUtil.RunCommandLine(cmd);
                 }
 
                 //Target is WinPE3
-                if (oar.Connection.TargetType == CYBEZOTargetType.iLOWinPE)
+                if (oar.Connection.TargetType == HPBIOSTargetType.iLOWinPE)
                 {
                     //Caution: In WinPE3, it is not impossible that we meet missing conrepout file.
                     // Because I copy the flag file in ForGetSet.bat. But in the conrepout directory, 
@@ -63,9 +63,9 @@ namespace SelviDor.Data
                     do
                     {
                         n++;
-                        CYBEZONet.GetInstance().InvokeSSHCommand((HPBIOSSSHConnection)oar.Connection, cmd, 1000);
+                        HPBIOSNet.GetInstance().InvokeSSHCommand((HPBIOSSSHConnection)oar.Connection, cmd, 1000);
 
-                    } while (n <= 3 && !CYBEZONet.GetInstance().CheckWinPEFlagFile(oar));
+                    } while (n <= 3 && !HPBIOSNet.GetInstance().CheckWinPEFlagFile(oar));
 
                     if (n > 3)
                     {
@@ -74,7 +74,7 @@ namespace SelviDor.Data
                 }
 
                 //Target is Windows
-                if (oar.Connection.TargetType == CYBEZOTargetType.Windows)
+                if (oar.Connection.TargetType == HPBIOSTargetType.Windows)
                 {
                     RunPSSript ps = new RunPSSript();
                     string psCMD = "param($user, $pass, $target, $id) "
@@ -84,7 +84,7 @@ namespace SelviDor.Data
                         + "if($ret.ReturnValue -eq 0) {while($true) { $process = Get-Process -Id $ret.ProcessId -ComputerName $target; if($process -eq $null) { break; } else { sleep -Milliseconds 500; }  } }";
 
                     ps.AddScript(psCMD);
-                    string pass = CYBEZONet.RetrieveCredential(oar.Connection);
+                    string pass = HPBIOSNet.RetrieveCredential(oar.Connection);
                     ps.AddInputParam("user", oar.Connection.ConnectionInfo.Username);
                     ps.AddInputParam("pass", pass);
                     ps.AddInputParam("target", oar.Connection.IP);
@@ -97,7 +97,7 @@ namespace SelviDor.Data
                 oar.Connection.ConnectionInfo.ConrepDataFile = oar.Connection.ConnectionInfo.ShareFolder + "\\min_conrep\\conrep" + timestamp + ".dat";
                 oar.Connection.ConnectionInfo.ConrepOutputFile = oar.Connection.ConnectionInfo.ShareFolder + "\\min_conrep\\conrep_output" + timestamp + ".txt";
 
-                CYBEZONet.GetInstance().AddNewConnectionFilesAndRemoveOldFiles(oar.Connection, true);
+                HPBIOSNet.GetInstance().AddNewConnectionFilesAndRemoveOldFiles(oar.Connection, true);
 
                 if (!RefreshOK)
                 {
@@ -106,7 +106,7 @@ namespace SelviDor.Data
                     return aData;
                 }
                 //========================Check Conrep execution status============================
-                if (!CYBEZONet.GetInstance().CheckForConrepExecution(oar))
+                if (!HPBIOSNet.GetInstance().CheckForConrepExecution(oar))
                 {
                     aData.Status = ADataReCode.FAILURE;
                     aData.Msg.Add("CheckForConrepExecution failure");
@@ -140,33 +140,33 @@ namespace SelviDor.Data
             {
                 if (!oar.Connection.Test())
                 {
-                    throw new Exception(CYBEZOSingletonResource.GetInstance().GetString("MSG_CONN_DISCONNECT"));
+                    throw new Exception(HPBIOSSingletonResource.GetInstance().GetString("MSG_CONN_DISCONNECT"));
                 }
 
                 string timestamp = "_" + oar.Connection.ConnectionInfo.ExecutionTimeString;
 
-                CYBEZOSingletonResource.GetInstance().WriteLog(String.Format("2Executing CONREP commit operation to {0} and timestamp is {1}", oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
+                HPBIOSSingletonResource.GetInstance().WriteLog(String.Format("2Executing CONREP commit operation to {0} and timestamp is {1}", oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
 
                 string cmd = "";
 
                 //========================Set Conrep data ============================
                 //BIOS is accessible
-                if (oar.Connection.TargetType == CYBEZOTargetType.LocalHost)
+                if (oar.Connection.TargetType == HPBIOSTargetType.LocalHost)
                 {
                     cmd = "\"" + Path.Combine(oar.Connection.ConnectionInfo.ShareFolder, "scripts\\ForGetSet.bat") + "\" LocalHost " + timestamp + " CONREP_SET";
-                    CYBEZOUtil.RunCommandLine(cmd);
+                    HPBIOSUtil.RunCommandLine(cmd);
                 }
 
                 //Target is WinPE3
-                if (oar.Connection.TargetType == CYBEZOTargetType.iLOWinPE)
+                if (oar.Connection.TargetType == HPBIOSTargetType.iLOWinPE)
                 {
                     cmd = oar.Connection.ConnectionInfo.ShareFolderForRemote + "\\scripts\\ForGetSet.bat WinPE " + timestamp + " CONREP_SET " + oar.Connection.ConnectionInfo.ClientIPForWinPE;
 
-                    CYBEZONet.GetInstance().InvokeSSHCommand((HPBIOSSSHConnection)oar.Connection, cmd, 1000);
+                    HPBIOSNet.GetInstance().InvokeSSHCommand((HPBIOSSSHConnection)oar.Connection, cmd, 1000);
                 }
 
                 //Target is Windows
-                if (oar.Connection.TargetType == CYBEZOTargetType.Windows)
+                if (oar.Connection.TargetType == HPBIOSTargetType.Windows)
                 {
                     RunPSSript ps = new RunPSSript();
                     string psCMD = "param($user, $pass, $target, $id) "
@@ -176,7 +176,7 @@ namespace SelviDor.Data
                         + "if($ret.ReturnValue -eq 0) {while($true) { $process = Get-Process -Id $ret.ProcessId -ComputerName $target; if($process -eq $null) { break; } else { sleep -Milliseconds 500; }  } }";
 
                     ps.AddScript(psCMD);
-                    string pass = CYBEZONet.RetrieveCredential(oar.Connection);
+                    string pass = HPBIOSNet.RetrieveCredential(oar.Connection);
                     ps.AddInputParam("user", oar.Connection.ConnectionInfo.Username);
                     ps.AddInputParam("pass", pass);
                     ps.AddInputParam("target", oar.Connection.IP);
@@ -186,7 +186,7 @@ namespace SelviDor.Data
                 }
 
                 //======================Check Conrep execution status, and load result============================
-                if (!CYBEZONet.GetInstance().CheckForConrepExecution(oar))
+                if (!HPBIOSNet.GetInstance().CheckForConrepExecution(oar))
                 {
                     aData.Status = ADataReCode.FAILURE;
                     aData.Msg.Add("CheckForConrepExecution failure");
@@ -227,7 +227,7 @@ namespace SelviDor.Data
             {
                 XmlDocument xDocument = new XmlDocument();
                 xDocument.XmlResolver = null;
-                xDocument.Load(CYBEZOUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepDataFile));
+                xDocument.Load(HPBIOSUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepDataFile));
                 XmlNodeList nodeLists = xDocument.SelectNodes(string.Format("/Conrep/Section[{0}]", selectString));
                 if (nodeLists == null || nodeLists.Count == 0)
                 {
@@ -282,14 +282,14 @@ namespace SelviDor.Data
         /// </returns>
         public AData Update(HPBIOSSSHConnectionRecord oar, string selectString, string inputValue)
         {
-            CYBEZOSingletonResource.GetInstance().WriteLog(String.Format("2Executing CONREP update operation to {0} {1}={2} and timestamp is {3}", oar.IP, selectString, inputValue, oar.Connection.ConnectionInfo.ExecutionTimeString));
+            HPBIOSSingletonResource.GetInstance().WriteLog(String.Format("2Executing CONREP update operation to {0} {1}={2} and timestamp is {3}", oar.IP, selectString, inputValue, oar.Connection.ConnectionInfo.ExecutionTimeString));
 
             AData aData = new AData();
             try
             {
                 XmlDocument xDocument = new XmlDocument();
                 xDocument.XmlResolver = null;
-                xDocument.Load(CYBEZOUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepDataFile));
+                xDocument.Load(HPBIOSUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepDataFile));
                 XmlNodeList nodeLists = xDocument.SelectNodes(string.Format("/Conrep/Section[{0}]", selectString));
                 if (nodeLists.Count == 0)
                 {
@@ -301,7 +301,7 @@ namespace SelviDor.Data
                 {
                     xNode.InnerText = inputValue;
                     xNode.InnerXml = inputValue;
-                    xDocument.Save(CYBEZOUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepDataFile));
+                    xDocument.Save(HPBIOSUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepDataFile));
                     //2014--3-31 add for return the find result
                     oar.Result.Add(xNode.OuterXml);
                 }
@@ -321,7 +321,7 @@ namespace SelviDor.Data
             string sError = "";
             try
             {
-                StreamReader sReaderLoad = new StreamReader(CYBEZOUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepOutputFile), System.Text.Encoding.Default);
+                StreamReader sReaderLoad = new StreamReader(HPBIOSUtil.ConvertUNCPath(oar.Connection.ConnectionInfo.ConrepOutputFile), System.Text.Encoding.Default);
                 string output = sReaderLoad.ReadToEnd();
                 sReaderLoad.Close();
                 //return true if "conrep return code" is 0;

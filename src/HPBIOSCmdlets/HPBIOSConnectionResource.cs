@@ -5,7 +5,7 @@ using System.Security;
 using System.Management;
 using System.Management.Automation;
 
-namespace HPBIOSCmdlets
+namespace SelviDor
 {
     public class HPBIOSConnectionResource
     {

@@ -15,13 +15,13 @@ namespace SelviDor
     /// Process-wide holder for message texts, the history log, the TestBIOS flag and the local IPv4
     /// address. Any constructor step that fails is skipped silently and leaves its default.
     /// </summary>
-    public class CYBEZOSingletonResource
+    public class HPBIOSSingletonResource
     {
-        private static CYBEZOSingletonResource _uniqueInstance;
+        private static HPBIOSSingletonResource _uniqueInstance;
         private static readonly object locker = new object();
         private static readonly object loglocker = new object();
         StreamWriter m_logWriter = null;
-        ~CYBEZOSingletonResource()
+        ~HPBIOSSingletonResource()
         {
             if (m_logWriter != null)
             {
@@ -33,7 +33,7 @@ namespace SelviDor
         private ResourceManager _s_rm;
         private Boolean _s_IsTestSupported;
         private String _ip;
-        private CYBEZOSingletonResource()
+        private HPBIOSSingletonResource()
         {
             _s_rm = null;
             _s_IsTestSupported = false;
@@ -42,7 +42,7 @@ namespace SelviDor
             {
                 // Appends to min_conrep\history.log under the tools path. If the file cannot be
                 // opened, WriteLog does nothing.
-                m_logWriter = new StreamWriter(System.IO.Path.Combine(CYBEZOUtil.GetCYBEZOInstallToolsPath(),"min_conrep\\history.log"), true);
+                m_logWriter = new StreamWriter(System.IO.Path.Combine(HPBIOSUtil.GetHPBIOSInstallToolsPath(),"min_conrep\\history.log"), true);
             }
             catch
             {
@@ -75,14 +75,14 @@ namespace SelviDor
             }
        }
 
-        public static CYBEZOSingletonResource GetInstance()
+        public static HPBIOSSingletonResource GetInstance()
         {
             lock (locker)
             {
                 
                 if (_uniqueInstance == null)
                 {
-                    _uniqueInstance = new CYBEZOSingletonResource();
+                    _uniqueInstance = new HPBIOSSingletonResource();
                 }
             }
             return _uniqueInstance;

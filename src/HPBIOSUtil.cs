@@ -18,7 +18,7 @@ using SelviDor.Utility;
 
 namespace SelviDor
 {
-    public static class CYBEZOUtil
+    public static class HPBIOSUtil
     {
         /// <summary>
         /// This class contains utility functions for use by the SelviDor Modules.
@@ -63,7 +63,7 @@ namespace SelviDor
 
             while (!loggedOn && cnt < 2) //The maximal retries cnt is 2
             {
-                loggedOn = CYBEZOUtil.LogonUser(sUser, sDomain, sPassword, LOGON32_LOGON_INTERACTIVE,
+                loggedOn = HPBIOSUtil.LogonUser(sUser, sDomain, sPassword, LOGON32_LOGON_INTERACTIVE,
                         LOGON32_PROVIDER_DEFAULT, out handle);
                 if (loggedOn)
                     return true;
@@ -222,14 +222,14 @@ namespace SelviDor
                             if (ret == 0) /* The retult depend on the localized OS environment  */
                             {
                                 isGuestAccountRemoved = true;        /* we removed the Guest from the network denial list. */
-                                CYBEZOSingletonResource.GetInstance().WriteLog("Success to remove the Guest account from the network denial list.");
+                                HPBIOSSingletonResource.GetInstance().WriteLog("Success to remove the Guest account from the network denial list.");
                                 return true;  /* We pass if the Guest account via the network has been removed from the network denial list. */
                             }
                             else
                             {
                                 /* We cannot remove the Guest; the Guest account is in the network denial list. */
                                 isGuestAccountRemoved = false;
-                                CYBEZOSingletonResource.GetInstance().WriteLog("Value of Management client's Local security policy item \"User Rights Assignment-->Deny access to this computer from the network\" is " + string.Join(",", results) + ".");
+                                HPBIOSSingletonResource.GetInstance().WriteLog("Value of Management client's Local security policy item \"User Rights Assignment-->Deny access to this computer from the network\" is " + string.Join(",", results) + ".");
                                 return false;  /* We fail if the Guest account via the network is in the network denial list. */
                             }
                             /* End:  Processing if the denial list has the Guest account */
@@ -267,7 +267,7 @@ namespace SelviDor
                 if (m_static_local_share == null || m_static_local_share == "")
                 {
                     cmd = "net user guest /active:yes";
-                    CYBEZOUtil.RunCommandLine(cmd);
+                    HPBIOSUtil.RunCommandLine(cmd);
 
 
                     cmd = "share hpbiosshare=\"" + path + "\" /GRANT:Everyone,FULL";            
@@ -276,7 +276,7 @@ namespace SelviDor
                     cmd = "\"" + path + "\" /grant Everyone:F /inheritance:e /T";
                     RunProgram("icacls.exe", cmd);
 
-                    string ip = CYBEZOSingletonResource.GetInstance().GetLocalIP();
+                    string ip = HPBIOSSingletonResource.GetInstance().GetLocalIP();
                     string UNCPath = "\\\\" + ip + "\\hpbiosshare";
 
                     m_static_local_share = UNCPath;
@@ -338,7 +338,7 @@ namespace SelviDor
         /// Return:
         ///   the path where SelviDor_Tools is located for run
         /// </summary>
-        public static string GetCYBEZOInstallToolsPath()
+        public static string GetHPBIOSInstallToolsPath()
         {
             try
             {
@@ -355,7 +355,7 @@ namespace SelviDor
         /// Return:
         ///   the path where SelviDor_Tools is located for run
         /// </summary>
-        public static string GetCYBEZOInstallToolsPathWithoutEndingSlash()
+        public static string GetHPBIOSInstallToolsPathWithoutEndingSlash()
         {
             try
             {

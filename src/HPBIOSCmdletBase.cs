@@ -17,7 +17,7 @@ namespace SelviDor
     /// per-machine records, prompts for what is missing, runs Execute and writes results. Derived
     /// cmdlets supply parameter names, parameter flags and CmdletType.
     /// </summary>
-    public abstract class CYBEZOCmdletBase : PSCmdlet
+    public abstract class HPBIOSCmdletBase : PSCmdlet
     {
         /// <summary>
         /// This doubles as the worker countdown. It is the cap on work items only until
@@ -41,7 +41,7 @@ namespace SelviDor
 
         protected InsertedHashTable m_InputData; 
 
-        protected List<CYBEZORecord> m_CYBEZORecords;
+        protected List<HPBIOSRecord> m_CYBEZORecords;
 
         /// <summary>
         /// Reset in BeginProcessing and set in ProcessRecord. EndProcessing does nothing while it
@@ -51,7 +51,7 @@ namespace SelviDor
 
         private bool m_support_multiple_threads = true;
 
-        private CYBEZOCmdletType m_CmdletType;
+        private HPBIOSCmdletType m_CmdletType;
 
         public bool SupportMultipleThreads
         {
@@ -72,13 +72,13 @@ namespace SelviDor
         protected static void ThreadProc(Object stateInfo)
         {
             HPBIOSSSHConnectionRecordExtentsion context = (HPBIOSSSHConnectionRecordExtentsion)stateInfo;
-            CYBEZOCmdletBase cmdlet_ref = (CYBEZOCmdletBase)context.ThisCmdlet;
+            HPBIOSCmdletBase cmdlet_ref = (HPBIOSCmdletBase)context.ThisCmdlet;
             // The empty catch lets the countdown below run even when Execute throws. Any exception
             // from Execute is dropped here, so per-record failures must be stored on the records
             // (RecordException, Status) for InternalProcessOutput to report.
             try
             {
-                ((CYBEZOCmdletBase)context.ThisCmdlet).Execute(context.CYBEZORecords);
+                ((HPBIOSCmdletBase)context.ThisCmdlet).Execute(context.HPBIOSRecords);
             }
             catch { }
             // Several pool threads decrement this shared counter at once, so it must stay
@@ -93,7 +93,7 @@ namespace SelviDor
             }
         }
 
-        public CYBEZOCmdletType CmdletType
+        public HPBIOSCmdletType CmdletType
         {
             get
             {
@@ -106,17 +106,17 @@ namespace SelviDor
         }
 
         // constructor
-        public CYBEZOCmdletBase()
+        public HPBIOSCmdletBase()
         {
             m_ParametersList = new List<string>();
             m_InputData = new InsertedHashTable();
-            m_CYBEZORecords = new List<CYBEZORecord>();
+            m_CYBEZORecords = new List<HPBIOSRecord>();
             m_multithreading_event_all_threads_done = new ManualResetEvent(false);
             m_isPrcessRecordCalled = false;
         }
 
         // destructor
-        ~CYBEZOCmdletBase()
+        ~HPBIOSCmdletBase()
         {
             // The finalizer runs on the finalizer thread and releases the wait handle.
             m_multithreading_event_all_threads_done.Close();
@@ -247,7 +247,7 @@ namespace SelviDor
                 // zero records and threading on, neither branch runs and nothing is executed.
                 // Worker threads cannot call WriteObject, WriteError or WriteVerbose, so results
                 // are written only afterwards by InternalProcessOutput on this thread.
-                if (!this.m_support_multiple_threads || this.m_CYBEZORecords.Count == 1 || this.CmdletType == CYBEZOCmdletType.CYBEZOCmdletType_DISCONNECTHPBIOSALLCONNECTION)
+                if (!this.m_support_multiple_threads || this.m_CYBEZORecords.Count == 1 || this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_DISCONNECTHPBIOSALLCONNECTION)
                 {
                     this.Execute(m_CYBEZORecords);
                 }
@@ -256,17 +256,17 @@ namespace SelviDor
                     // The thread count is the smaller of the cap and the record count. For
                     // example, 10 records give 10 work items, and 600 records give 256.
                     this.m_multithreading_max_thread_num = m_CYBEZORecords.Count > this.m_multithreading_max_thread_num ? this.m_multithreading_max_thread_num : m_CYBEZORecords.Count;
-                    WriteVerbose(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_THREAD_COUNT"), this.m_multithreading_max_thread_num));
+                    WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_THREAD_COUNT"), this.m_multithreading_max_thread_num));
                     // add all work items to the pool.
                     for (int i = 0; i < this.m_multithreading_max_thread_num; i++)
                     {
                         HPBIOSSSHConnectionRecordExtentsion hpbioscard = new HPBIOSSSHConnectionRecordExtentsion();
                         hpbioscard.ThisCmdlet = this;
-                        hpbioscard.CYBEZORecords.Add(m_CYBEZORecords[i]);
+                        hpbioscard.HPBIOSRecords.Add(m_CYBEZORecords[i]);
                         int j = i + this.m_multithreading_max_thread_num;
                         while (j < m_CYBEZORecords.Count)
                         {
-                            hpbioscard.CYBEZORecords.Add(m_CYBEZORecords[j]);
+                            hpbioscard.HPBIOSRecords.Add(m_CYBEZORecords[j]);
                             j = j + this.m_multithreading_max_thread_num;
                         }
                         // Queue the work item.
@@ -281,7 +281,7 @@ namespace SelviDor
                         // be running.
                         if (this.m_multithreading_max_thread_execution_time-- <= 0)
                         {
-                            WriteVerbose(CYBEZOSingletonResource.GetInstance().GetString("MSG_TIMEOUT_MULTI_THREAD"));
+                            WriteVerbose(HPBIOSSingletonResource.GetInstance().GetString("MSG_TIMEOUT_MULTI_THREAD"));
                             break;
                         }
                         if (this.m_multithreading_event_all_threads_done.WaitOne(1000))
@@ -303,7 +303,7 @@ namespace SelviDor
 
         private bool InternalProcessCredential()
         {
-            if (this.CmdletType != CYBEZOCmdletType.CYBEZOCmdletType_CONNECTHPBIOS)
+            if (this.CmdletType != HPBIOSCmdletType.HPBIOSCmdletType_CONNECTHPBIOS)
             {
                 return true;
             }
@@ -372,10 +372,10 @@ namespace SelviDor
                                     }
                                     else
                                     {
-                                        throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd_credential.parameterValue.GetType().ToString()), pd_credential.parameterName);
+                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd_credential.parameterValue.GetType().ToString()), pd_credential.parameterName);
                                     }
                                 }
-                                CYBEZOUtil.RetrieveUserPassFromCredential((PSCredential)temp_credential, ref tmp_username, ref tmp_password);
+                                HPBIOSUtil.RetrieveUserPassFromCredential((PSCredential)temp_credential, ref tmp_username, ref tmp_password);
                                 if (pd_username.parameterValue != null)
                                 {
                                     ((List<object>)pd_username.parameterValue)[i] = tmp_username;
@@ -499,7 +499,7 @@ namespace SelviDor
         {
             if (pd.parameterName == "Connection")
             {
-                CYBEZOConnection temp_con = null;
+                HPBIOSConnection temp_con = null;
                 try
                 {
                     if (obj.Members[pd.parameterName] != null)
@@ -507,11 +507,11 @@ namespace SelviDor
                         Object obj_value = obj.Members[pd.parameterName].Value;
                         if (obj_value is PSObject)
                         {
-                            temp_con = (CYBEZOConnection)ReadParameterFromPSObject((PSObject)obj_value, pd);
+                            temp_con = (HPBIOSConnection)ReadParameterFromPSObject((PSObject)obj_value, pd);
                         }
                         else
                         {
-                            temp_con = (CYBEZOConnection)obj.Members[pd.parameterName].Value;
+                            temp_con = (HPBIOSConnection)obj.Members[pd.parameterName].Value;
                         }
                     }
                     else
@@ -525,11 +525,11 @@ namespace SelviDor
                                     Object obj_value = obj.Members[str].Value;
                                     if (obj_value is PSObject)
                                     {
-                                        temp_con = (CYBEZOConnection)ReadParameterFromPSObject((PSObject)obj_value, pd);
+                                        temp_con = (HPBIOSConnection)ReadParameterFromPSObject((PSObject)obj_value, pd);
                                     }
                                     else
                                     {
-                                        temp_con = (CYBEZOConnection)obj.Members[str].Value;
+                                        temp_con = (HPBIOSConnection)obj.Members[str].Value;
                                     }
                                     if (temp_con != null)
                                     {
@@ -542,13 +542,13 @@ namespace SelviDor
                     if (temp_con == null)
                     {
                         // Reached when no member supplied a connection. If the base object is not
-                        // an CYBEZOConnection, the cast throws and is reported as invalid input.
-                        temp_con = (CYBEZOConnection)obj.BaseObject;
+                        // an HPBIOSConnection, the cast throws and is reported as invalid input.
+                        temp_con = (HPBIOSConnection)obj.BaseObject;
                     }
                 }
                 catch (Exception e)
                 {
-                    throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT"), e.Message), pd.parameterName);
+                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT"), e.Message), pd.parameterName);
                 }
                 return temp_con;
             }
@@ -601,7 +601,7 @@ namespace SelviDor
                 }
                 catch (Exception e)
                 {
-                    throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT"), e.Message), pd.parameterName);
+                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT"), e.Message), pd.parameterName);
                 }
                 return temp_credential;
             }
@@ -646,7 +646,7 @@ namespace SelviDor
                 }
                 catch (Exception e)
                 {
-                    throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT"), e.Message), pd.parameterName);
+                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT"), e.Message), pd.parameterName);
                 }
                 return tmp_string;
             }
@@ -660,7 +660,7 @@ namespace SelviDor
             }
             if (!this.InternalProcessCredential())
             {
-                throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_USING_CREDENTIAL")));
+                throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_USING_CREDENTIAL")));
             }
             bool f_hasForceParameter = false;
             // With Force nothing may be prompted. Any required parameter whose value is still null
@@ -672,8 +672,8 @@ namespace SelviDor
                 {
                     if (pd.parameterValue == null && pd.parameterNeedInput)
                     {
-                        WriteVerbose(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), pd.parameterName));
-                        throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), pd.parameterName));
+                        WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), pd.parameterName));
+                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), pd.parameterName));
                     }
                 }
             }
@@ -742,13 +742,13 @@ namespace SelviDor
                                 }
                                 else
                                 {
-                                    throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
                                 }
                             }
                         }
                         else
                         {
-                            throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
                         }
                     }
                     else if (pd.parameterName == "Connection")
@@ -756,13 +756,13 @@ namespace SelviDor
                         // the input must be given surely
                         if (pd.parameterValue == null)
                         {
-                            throw new ArgumentException(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAMETER_NOT_PROVIDED"), pd.parameterName);
+                            throw new ArgumentException(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_NOT_PROVIDED"), pd.parameterName);
                         }
                         // if single connection
-                        else if (pd.parameterValue is CYBEZOConnection)
+                        else if (pd.parameterValue is HPBIOSConnection)
                         {
                             HPBIOSSSHConnectionRecord oar = new HPBIOSSSHConnectionRecord();
-                            oar.Connection = (CYBEZOConnection)pd.parameterValue;
+                            oar.Connection = (HPBIOSConnection)pd.parameterValue;
                             this.m_CYBEZORecords.Add(oar);
                         }
                         // if single powershell object
@@ -770,16 +770,16 @@ namespace SelviDor
                         {
                             Object tmp = ReadParameterFromPSObject((PSObject)pd.parameterValue, pd);
                             HPBIOSSSHConnectionRecord oar = new HPBIOSSSHConnectionRecord();
-                            oar.Connection = (CYBEZOConnection)tmp;
+                            oar.Connection = (HPBIOSConnection)tmp;
                             this.m_CYBEZORecords.Add(oar);
                         }
                         // more than one connection max
-                        else if ((pd.parameterValue is CYBEZOConnection[]) || (pd.parameterValue is Object[]) || (pd.parameterValue is List<Object>))
+                        else if ((pd.parameterValue is HPBIOSConnection[]) || (pd.parameterValue is Object[]) || (pd.parameterValue is List<Object>))
                         {
                             List<Object> tmplist = null;
-                            if (pd.parameterValue is CYBEZOConnection[])
+                            if (pd.parameterValue is HPBIOSConnection[])
                             {
-                                tmplist = ((CYBEZOConnection[])pd.parameterValue).ToList<Object>();
+                                tmplist = ((HPBIOSConnection[])pd.parameterValue).ToList<Object>();
                             }
                             if (pd.parameterValue is Object[])
                             {
@@ -791,28 +791,28 @@ namespace SelviDor
                             }
                             foreach (Object o in tmplist)
                             {
-                                if (o is CYBEZOConnection)
+                                if (o is HPBIOSConnection)
                                 {
                                     HPBIOSSSHConnectionRecord oar = new HPBIOSSSHConnectionRecord();
-                                    oar.Connection = (CYBEZOConnection)o;
+                                    oar.Connection = (HPBIOSConnection)o;
                                     this.m_CYBEZORecords.Add(oar);
                                 }
                                 else if (o is PSObject)
                                 {
                                     Object tmp = ReadParameterFromPSObject((PSObject)o, pd);
                                     HPBIOSSSHConnectionRecord oar = new HPBIOSSSHConnectionRecord();
-                                    oar.Connection = (CYBEZOConnection)tmp;
+                                    oar.Connection = (HPBIOSConnection)tmp;
                                     this.m_CYBEZORecords.Add(oar);
                                 }
                                 else
                                 {
-                                    throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
                                 }
                             }
                         }
                         else
                         {
-                            throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
                         }
                     }
                     break;
@@ -903,8 +903,8 @@ namespace SelviDor
                                         // if none value for this in array and this is a must-giving parameter under 'Force'
                                         if (f_hasForceParameter && pd.parameterNeedInput)
                                         {
-                                            WriteVerbose(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
-                                            throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
+                                            WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
+                                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
                                         }
                                         else
                                         {
@@ -937,7 +937,7 @@ namespace SelviDor
                                     }
                                     else
                                     {
-                                        throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
                                     }
                                 }
 
@@ -946,7 +946,7 @@ namespace SelviDor
                                 {
                                     if (idx < tmplist.Count)
                                     {
-                                        WriteVerbose(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_DISCARDED_INPUT_VALUES"), tmplist.Count - idx, pd.parameterName));
+                                        WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_DISCARDED_INPUT_VALUES"), tmplist.Count - idx, pd.parameterName));
                                     }
                                 }
                                 // notice if connection missed value of parameter
@@ -954,8 +954,8 @@ namespace SelviDor
                                 {
                                     if (f_hasForceParameter && pd.parameterNeedInput)
                                     {
-                                        WriteVerbose(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
-                                        throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
+                                        WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
+                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
                                     }
                                     else
                                     {
@@ -965,7 +965,7 @@ namespace SelviDor
                             }
                             else
                             {
-                                throw new ArgumentException(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
                             }
                         }
                     }
@@ -973,7 +973,7 @@ namespace SelviDor
             }
         }
 
-        private void GetCYBEZORecords(String parameterName, HPBIOSSSHConnectionRecord oar, ref List<CYBEZORecord> new_CYBEZORecords)
+        private void GetCYBEZORecords(String parameterName, HPBIOSSSHConnectionRecord oar, ref List<HPBIOSRecord> new_CYBEZORecords)
         {
             // An IP that is null or "" yields no record, so the entry disappears from the command.
             // An IPv4 string is tried first, so a string matching both patterns takes the IPv4
@@ -1045,9 +1045,9 @@ namespace SelviDor
         /// </summary>
         private void InternalProcessIPInputForConnect()
         {
-            if (this.CmdletType == CYBEZOCmdletType.CYBEZOCmdletType_CONNECTHPBIOS)
+            if (this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_CONNECTHPBIOS)
             {
-                List<CYBEZORecord> oars = new List<CYBEZORecord>();
+                List<HPBIOSRecord> oars = new List<HPBIOSRecord>();
                 foreach (HPBIOSSSHConnectionRecord oar in this.m_CYBEZORecords)
                 {
                     this.GetCYBEZORecords("IP", oar, ref oars);
@@ -1067,7 +1067,7 @@ namespace SelviDor
                 {
                     if (pd.parameterNeedInput)
                     {
-                        List<CYBEZORecord> tmp_records = new List<CYBEZORecord>();
+                        List<HPBIOSRecord> tmp_records = new List<HPBIOSRecord>();
                         foreach (HPBIOSSSHConnectionRecord oar in this.m_CYBEZORecords)
                         {
                             // take records for interactive
@@ -1092,7 +1092,7 @@ namespace SelviDor
             }
         }
 
-        private void StartInteractiveProcess(ref List<CYBEZORecord> bios_record, ParameterDetail pd)
+        private void StartInteractiveProcess(ref List<HPBIOSRecord> bios_record, ParameterDetail pd)
         {
             Collection<PSObject> tmp_output;
             Boolean tmp_bool;
@@ -1103,11 +1103,11 @@ namespace SelviDor
             // Otherwise the notice lists each affected record.
             if (count == 1 || count == max)
             {
-                this.InvokeCommand.InvokeScript("Write-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED_SINGLE"), pd.parameterName) + "\"");
+                this.InvokeCommand.InvokeScript("Write-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED_SINGLE"), pd.parameterName) + "\"");
             }
             else
             {
-                string mutipleIP = String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED"), pd.parameterName);
+                string mutipleIP = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED"), pd.parameterName);
                 foreach (HPBIOSSSHConnectionRecord oar in bios_record)
                 {
                     mutipleIP += "\n" + oar.Connection.IP;
@@ -1124,15 +1124,15 @@ namespace SelviDor
             // means no hint.
             if (pd.parameterValidateValues != null)
             {
-                readValidity = String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_VALID_VALUE"), pd.parameterValidateValues.GetKeysString());
+                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_VALUE"), pd.parameterValidateValues.GetKeysString());
             }
             else if (pd.parameterMinRange != 0 || pd.parameterMaxRange != 0)
             {
-                readValidity = String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_VALID_RANGE"), pd.parameterMinRange, pd.parameterMaxRange);
+                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_RANGE"), pd.parameterMinRange, pd.parameterMaxRange);
             }
             else if (pd.parameterMinLength != 0 || pd.parameterMaxLength != 0)
             {
-                readValidity = String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_VALID_LENGTH"), pd.parameterMinLength, pd.parameterMaxLength);
+                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_LENGTH"), pd.parameterMinLength, pd.parameterMaxLength);
             }
             // if having more than 1 records which means we are going to set parameter in a series devices, we have to ask whether it is necessary to set the same parameter
             if (count > 1)
@@ -1141,11 +1141,11 @@ namespace SelviDor
                 {
                     if (count != max)
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_SAME_PARAM_PART"), pd.parameterName) + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_SAME_PARAM_PART"), pd.parameterName) + "\"");
                     }
                     else
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_SAME_PARAM_ALL"), pd.parameterName) + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_SAME_PARAM_ALL"), pd.parameterName) + "\"");
                     }
                     // Only y, Y, n or N ends the loop; anything else asks again.
                     readFlag = tmp_output[0].BaseObject.ToString();
@@ -1159,7 +1159,7 @@ namespace SelviDor
             {
                 if (pd.parameterName == "Credential")
                 {
-                    tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), "Credential") + "\"");
+                    tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), "Credential") + "\"");
                     result_read = null;
                     if (tmp_output.Count > 0 && tmp_output[0].BaseObject is PSCredential)
                     {
@@ -1169,7 +1169,7 @@ namespace SelviDor
                     // only brings the prompt back.
                     while (result_read == null)
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET2"), "Credential", "") + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET2"), "Credential", "") + "\"");
                         if (tmp_output.Count > 0 && tmp_output[0].BaseObject is PSCredential)
                         {
                             result_read = (PSCredential)tmp_output[0].BaseObject;
@@ -1184,7 +1184,7 @@ namespace SelviDor
                 {
                     if (pd.parameterIsPassword)
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host -AsSecureString \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), pd.parameterName) + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host -AsSecureString \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), pd.parameterName) + "\"");
                         // A password is read masked but is stored on the records as a plain
                         // string.
                         tmp_input = CYBEZOProcessValue.SecureStringToString((SecureString)tmp_output[0].BaseObject);
@@ -1192,7 +1192,7 @@ namespace SelviDor
                     else
                     {
                         // please input [option1|option2...]
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), pd.parameterName + readValidity) + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), pd.parameterName + readValidity) + "\"");
                         tmp_input = tmp_output[0].ToString();
                         tmp_bool = true;
                         // A validator that throws counts as invalid input, so the user is asked
@@ -1211,11 +1211,11 @@ namespace SelviDor
                         {
                             if (tmp_input == "")
                             {
-                                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET"), pd.parameterName, readValidity) + "\"");
+                                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET"), pd.parameterName, readValidity) + "\"");
                             }
                             else
                             {
-                                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET2"), pd.parameterName, readValidity) + "\"");
+                                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET2"), pd.parameterName, readValidity) + "\"");
                             }
                             tmp_input = tmp_output[0].ToString();
                             // to check if user's input fulfils the validity set, otherwise we should ask user again
@@ -1256,7 +1256,7 @@ namespace SelviDor
                     }
                     if (pd.parameterName == "Credential")
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message $args[0]", String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_IP_VALIDSET"), "Credential", IP, ""));
+                        tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message $args[0]", String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_IP_VALIDSET"), "Credential", IP, ""));
                         result_read = null;
                         if (tmp_output.Count > 0 && tmp_output[0].BaseObject is PSCredential)
                         {
@@ -1264,7 +1264,7 @@ namespace SelviDor
                         }
                         while (result_read == null)
                         {
-                            tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message $args[0]", String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_INVALID_CREDENTIAL"), IP));
+                            tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message $args[0]", String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_CREDENTIAL"), IP));
                             if (tmp_output.Count > 0 && tmp_output[0].BaseObject is PSCredential)
                             {
                                 result_read = (PSCredential)tmp_output[0].BaseObject;
@@ -1276,12 +1276,12 @@ namespace SelviDor
                     {
                         if (pd.parameterIsPassword)
                         {
-                            tmp_output = this.InvokeCommand.InvokeScript("Read-Host -AsSecureString -Prompt $args[0]", String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_IP"), pd.parameterName, IP));
+                            tmp_output = this.InvokeCommand.InvokeScript("Read-Host -AsSecureString -Prompt $args[0]", String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_IP"), pd.parameterName, IP));
                             tmp_input = CYBEZOProcessValue.SecureStringToString((SecureString)tmp_output[0].BaseObject);
                         }
                         else
                         {
-                            tmp_output = this.InvokeCommand.InvokeScript("Read-Host -Prompt $args[0]", String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_IP_VALIDSET"), pd.parameterName, IP, readValidity));
+                            tmp_output = this.InvokeCommand.InvokeScript("Read-Host -Prompt $args[0]", String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_IP_VALIDSET"), pd.parameterName, IP, readValidity));
                             tmp_input = tmp_output[0].ToString();
                             // to check if user's input fulfils the validity set
                             try
@@ -1296,11 +1296,11 @@ namespace SelviDor
                             {
                                 if (tmp_input == "")
                                 {
-                                    tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET"), pd.parameterName, readValidity) + "\"");
+                                    tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET"), pd.parameterName, readValidity) + "\"");
                                 }
                                 else
                                 {
-                                    tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET2"), pd.parameterName, readValidity) + "\"");
+                                    tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM_AGAIN_VALIDSET2"), pd.parameterName, readValidity) + "\"");
                                 }
                                 tmp_input = tmp_output[0].ToString();
                                 // to check if user's input fulfils the validity set, otherwise we should ask user again
@@ -1326,20 +1326,20 @@ namespace SelviDor
             String tmp_input = "";
             String f_continueToRead = "y";
             List<String> allIPs = new List<String>();
-            this.InvokeCommand.InvokeScript("Write-Host \"" + CYBEZOSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED_SINGLE_IP") + "\"");
-            tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_IP") + "\"");
+            this.InvokeCommand.InvokeScript("Write-Host \"" + HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED_SINGLE_IP") + "\"");
+            tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_IP") + "\"");
             tmp_input = tmp_output[0].ToString();
             // At least one non-blank entry is required. Entries may be ranges or hostnames, which
             // are checked and expanded only later for connect.
             while (tmp_input.Trim() == "")
             {
-                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_IP_AGAIN") + "\"");
+                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_IP_AGAIN") + "\"");
                 tmp_input = tmp_output[0].ToString();
             }
             allIPs.Add(tmp_input);
             while (f_continueToRead != "n" && f_continueToRead != "N")
             {
-                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_IP_MORE") + "\"");
+                tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_IP_MORE") + "\"");
                 f_continueToRead = tmp_output[0].BaseObject.ToString();
                 // Only y or Y reads another entry and n or N stops; anything else repeats the
                 // question.
@@ -1347,11 +1347,11 @@ namespace SelviDor
                 {
                     if (f_continueToRead == "Y" || f_continueToRead == "y")
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_IP") + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_IP") + "\"");
                         tmp_input = tmp_output[0].ToString();
                         while (tmp_input.Trim() == "")
                         {
-                            tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + CYBEZOSingletonResource.GetInstance().GetString("MSG_ASK_IP_AGAIN") + "\"");
+                            tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_IP_AGAIN") + "\"");
                             tmp_input = tmp_output[0].ToString();
                         }
                         allIPs.Add(tmp_input);
@@ -1370,7 +1370,7 @@ namespace SelviDor
                 // exception control
                 if (oar.RecordException != null)
                 {
-                    CYBEZOException tmp_exception = new CYBEZOException(oar.IP, oar.Hostname, oar.RecordException);
+                    HPBIOSException tmp_exception = new HPBIOSException(oar.IP, oar.Hostname, oar.RecordException);
                     WriteError(new ErrorRecord(tmp_exception, null, ErrorCategory.InvalidOperation, null));
                 }
                 else
@@ -1390,7 +1390,7 @@ namespace SelviDor
                     oar.Message = sb.ToString();
                     switch (this.CmdletType)
                     {
-                        case CYBEZOCmdletType.CYBEZOCmdletType_GET:
+                        case HPBIOSCmdletType.HPBIOSCmdletType_GET:
                             // add not met message
                             StringBuilder ConrepNotFound = new StringBuilder();
                             // Names whose value is null are gathered into a comma list.
@@ -1456,7 +1456,7 @@ namespace SelviDor
                                     // add not met message
                                     if (ConrepNotFound.Length != 0)
                                     {
-                                        sb_raw.Append(String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), ConrepNotFound));
+                                        sb_raw.Append(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), ConrepNotFound));
                                     }
                                     this.WriteObject(sb_raw.ToString());
                                 }
@@ -1480,7 +1480,7 @@ namespace SelviDor
                                     if (oar.ConrepValue.Count == 1 && oar.ConrepValue[0] == null)
                                     {
                                         mapObj.Members.Add(new PSNoteProperty("StatusType", "Error"));
-                                        mapObj.Members.Add(new PSNoteProperty("StatusMessage", String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), ConrepNotFound)));
+                                        mapObj.Members.Add(new PSNoteProperty("StatusMessage", String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), ConrepNotFound)));
                                     }
                                     else
                                     {
@@ -1561,7 +1561,7 @@ namespace SelviDor
                                         }
                                         if (ConrepNotFound.Length != 0)
                                         {
-                                            mapObj.Members.Add(new PSNoteProperty("StatusMessage", String.Format(CYBEZOSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), ConrepNotFound)));
+                                            mapObj.Members.Add(new PSNoteProperty("StatusMessage", String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), ConrepNotFound)));
                                         }
                                         // all non grant pass
                                         if (!grantPass)
@@ -1581,12 +1581,12 @@ namespace SelviDor
                                 this.WriteObject(mapObj);
                             }
                             break;
-                        case CYBEZOCmdletType.CYBEZOCmdletType_SET:
+                        case HPBIOSCmdletType.HPBIOSCmdletType_SET:
                             // This throws out of the output loop. Later records get no output, and
                             // EndProcessing reports a single error.
                             if (oar.ConrepName.Count == 0)
                             {
-                                throw new CYBEZOWrongParametersException(CYBEZOSingletonResource.GetInstance().GetString("MSG_WRONG_PARAM"));
+                                throw new HPBIOSWrongParametersException(HPBIOSSingletonResource.GetInstance().GetString("MSG_WRONG_PARAM"));
                             }
                             // write log file if necessary
                             if (oar.Status == SelviDortatus.OK)
@@ -1602,7 +1602,7 @@ namespace SelviDor
                                     {
                                         value = "";
                                         value = oar.Result[i];
-                                        CYBEZOSingletonResource.GetInstance().WriteLog(string.Format("{0} was changed to {1} on {2} and timestamp is {3}.\n", name, value, oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
+                                        HPBIOSSingletonResource.GetInstance().WriteLog(string.Format("{0} was changed to {1} on {2} and timestamp is {3}.\n", name, value, oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
                                     }
                                     else
                                     {
@@ -1648,7 +1648,7 @@ namespace SelviDor
                                 }
                             }
                             break;
-                        case CYBEZOCmdletType.CYBEZOCmdletType_CONNECTHPBIOS:
+                        case HPBIOSCmdletType.HPBIOSCmdletType_CONNECTHPBIOS:
                             // Records that got no connection produce no output here; their errors
                             // come only through RecordException above.
                             if (oar.Connection != null)
@@ -1656,17 +1656,17 @@ namespace SelviDor
                                 this.WriteObject(oar.Connection);
                             }
                             break;
-                        case CYBEZOCmdletType.CYBEZOCmdletType_DISCONNECTHPBIOS:
-                        case CYBEZOCmdletType.CYBEZOCmdletType_DISCONNECTHPBIOSALLCONNECTION:
+                        case HPBIOSCmdletType.HPBIOSCmdletType_DISCONNECTHPBIOS:
+                        case HPBIOSCmdletType.HPBIOSCmdletType_DISCONNECTHPBIOSALLCONNECTION:
                             // Only failed disconnects are reported, as non-terminating errors. A
                             // success writes nothing.
                             if (oar.Status != SelviDortatus.OK)
                             {
-                                CYBEZOException tmp_exception = new CYBEZOException(oar.Connection.IP, oar.Connection.Hostname, oar.Message);
+                                HPBIOSException tmp_exception = new HPBIOSException(oar.Connection.IP, oar.Connection.Hostname, oar.Message);
                                 WriteError(new ErrorRecord(tmp_exception, null, ErrorCategory.InvalidOperation, null));
                             }
                             break;
-                        case CYBEZOCmdletType.CYBEZOCmdletType_TESTHPBIOSCONNECTION:
+                        case HPBIOSCmdletType.HPBIOSCmdletType_TESTHPBIOSCONNECTION:
                             PSObject obj4 = new PSObject();
                             // requirements
                             obj4.Members.Add(new PSNoteProperty("IP", oar.Connection.IP));
@@ -1681,13 +1681,13 @@ namespace SelviDor
 
         }
 
-        private void InternalTestConnection(List<CYBEZORecord> CYBEZORecords)
+        private void InternalTestConnection(List<HPBIOSRecord> CYBEZORecords)
         {
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
             {
                 try
                 {
-                    // A test that throws drops the connection through CYBEZONet and records the
+                    // A test that throws drops the connection through HPBIOSNet and records the
                     // exception. A test that returns false only marks the record Error.
                     bool connectionIsEstablished = oar.Connection.Test();
                     if (connectionIsEstablished)
@@ -1702,7 +1702,7 @@ namespace SelviDor
                 }
                 catch (Exception e)
                 {
-                    CYBEZONet.GetInstance().DisconnectCYBEZOConnection(oar.Connection);
+                    HPBIOSNet.GetInstance().DisconnectHPBIOSConnection(oar.Connection);
                     oar.RecordException = e;
                 }
             }
@@ -1710,10 +1710,10 @@ namespace SelviDor
 
         private void InternalDisconnectAllConnections()
         {
-            CYBEZONet.GetInstance().DisconnectAllCYBEZOConnections();
+            HPBIOSNet.GetInstance().DisconnectAllHPBIOSConnections();
         }
 
-        private void InternalDisconnectConnection(List<CYBEZORecord> CYBEZORecords)
+        private void InternalDisconnectConnection(List<HPBIOSRecord> CYBEZORecords)
         {
             // disconnect connections
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
@@ -1722,7 +1722,7 @@ namespace SelviDor
                 {
                     // A false result marks the record Error and clears its connection; an
                     // exception is stored on the record instead.
-                    bool f_discnt = CYBEZONet.GetInstance().DisconnectCYBEZOConnection(oar.Connection);
+                    bool f_discnt = HPBIOSNet.GetInstance().DisconnectHPBIOSConnection(oar.Connection);
                     if (!f_discnt)
                     {
                         oar.Status = SelviDortatus.Error;
@@ -1736,7 +1736,7 @@ namespace SelviDor
             }
         }
 
-        private void InternalGetConnectionReady(List<CYBEZORecord> CYBEZORecords)
+        private void InternalGetConnectionReady(List<HPBIOSRecord> CYBEZORecords)
         {
             // get connection ready
             foreach (HPBIOSSSHConnectionRecord oar in CYBEZORecords)
@@ -1744,7 +1744,7 @@ namespace SelviDor
                 // There is no catch here, so an exception stops the remaining records of this
                 // slice. On a worker thread it is dropped in ThreadProc; on the calling thread it
                 // reaches the catch in EndProcessing.
-                CYBEZONet.GetInstance().CreateCYBEZOConnection(oar);
+                HPBIOSNet.GetInstance().CreateHPBIOSConnection(oar);
             }
         }
 
@@ -1776,21 +1776,21 @@ namespace SelviDor
         /// on pool threads, each with its own slice of records. Results must go onto the records,
         /// not to Write methods.
         /// </summary>
-        protected virtual void Execute(List<CYBEZORecord> CYBEZORecords)
+        protected virtual void Execute(List<HPBIOSRecord> CYBEZORecords)
         {
-            if (this.CmdletType == CYBEZOCmdletType.CYBEZOCmdletType_CONNECTHPBIOS)
+            if (this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_CONNECTHPBIOS)
             {
                 this.InternalGetConnectionReady(CYBEZORecords);
             }
-            else if (this.CmdletType == CYBEZOCmdletType.CYBEZOCmdletType_DISCONNECTHPBIOS)
+            else if (this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_DISCONNECTHPBIOS)
             {
                 this.InternalDisconnectConnection(CYBEZORecords);
             }
-            else if (this.CmdletType == CYBEZOCmdletType.CYBEZOCmdletType_DISCONNECTHPBIOSALLCONNECTION)
+            else if (this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_DISCONNECTHPBIOSALLCONNECTION)
             {
                 this.InternalDisconnectAllConnections();
             }
-            else if (this.CmdletType == CYBEZOCmdletType.CYBEZOCmdletType_TESTHPBIOSCONNECTION)
+            else if (this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_TESTHPBIOSCONNECTION)
             {
                 this.InternalTestConnection(CYBEZORecords);
             }
