@@ -256,7 +256,7 @@ namespace SelviDor
                     // The thread count is the smaller of the cap and the record count. For
                     // example, 10 records give 10 work items, and 600 records give 256.
                     this.m_multithreading_max_thread_num = m_CYBEZORecords.Count > this.m_multithreading_max_thread_num ? this.m_multithreading_max_thread_num : m_CYBEZORecords.Count;
-                    WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_THREAD_COUNT"), this.m_multithreading_max_thread_num));
+                    WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_THREAD_COUNT"), this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_CONNECTHPBIOS ? "IP" : "Connection", this.m_multithreading_max_thread_num, m_CYBEZORecords.Count));
                     // add all work items to the pool.
                     for (int i = 0; i < this.m_multithreading_max_thread_num; i++)
                     {

@@ -114,7 +114,7 @@ namespace SelviDor.ModuleVersionCmdlets
                 // null currentVersion makes this comparison throw, and the catch reports it.
                 if (newVersion > currentVersion)
                 {
-                    string cmd = "Read-Host \"" + HPBIOSSingletonResource.GetInstance().GetString("MSG_OLD_VERSION") + "\"";
+                    string cmd = "Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_OLD_VERSION"), newVersion) + "\"";
                     psOutput = this.InvokeCommand.InvokeScript(cmd);
                     string retVal = ((System.Object)psOutput[0].BaseObject).ToString();
                     retVal = retVal.ToUpper();
