@@ -1491,7 +1491,7 @@ namespace SelviDor
                                         {
                                             if (oar.ConrepValue[i] == null)
                                             {
-                                                mapObj.Members.Add(new PSNoteProperty("StatusType", "Warning"));
+                                                mapObj.Members["StatusType"].Value = "Warning";
                                                 oar.Status = SelviDortatus.Warning;
                                             }
                                             else
@@ -1531,7 +1531,7 @@ namespace SelviDor
                                         {
                                             if (oar.ConrepDat[str] == null)
                                             {
-                                                mapObj.Members.Add(new PSNoteProperty("StatusType", "Warning"));
+                                                mapObj.Members["StatusType"].Value = "Warning";
                                                 oar.Status = SelviDortatus.Warning;
                                             }
                                             else
@@ -1561,12 +1561,13 @@ namespace SelviDor
                                         }
                                         if (ConrepNotFound.Length != 0)
                                         {
+                                            mapObj.Members.Remove("StatusMessage");
                                             mapObj.Members.Add(new PSNoteProperty("StatusMessage", String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), ConrepNotFound)));
                                         }
                                         // all non grant pass
                                         if (!grantPass)
                                         {
-                                            mapObj.Members.Add(new PSNoteProperty("StatusType", "Error"));
+                                            mapObj.Members["StatusType"].Value = "Error";
                                         }
                                     }
                                 }

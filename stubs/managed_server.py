@@ -43,7 +43,10 @@ class Server:
         for kind in ("settings", "hprcu", "pci"):
             if entry.get(kind):
                 target = os.path.join(self.folder, os.path.basename(entry[kind]))
-                shutil.copyfile(os.path.join(HERE, "servers", entry[kind]), target)
+                if kind == "pci":
+                    shutil.copyfile(os.path.join(HERE, "servers", entry[kind]), target)
+                else:
+                    ET.parse(os.path.join(HERE, "servers", entry[kind])).write(target, encoding="UTF-8", xml_declaration=True)
                 self.files[kind] = target
         self.lock = threading.Lock()
 

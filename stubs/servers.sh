@@ -9,7 +9,7 @@
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 state=${SELVIDOR_STUBS_STATE:-/tmp/selvidor-stubs}
-ns=selvidor
+ns=${SELVIDOR_NETNS:-selvidor}
 
 stop() {
     if [ -f "$state/servers.pid" ]; then
