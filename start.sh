@@ -4,7 +4,7 @@
 # when PowerShell exits.
 set -e
 cd "$(dirname "$0")"
-/usr/bin/python3 -c "import paramiko" 2>/dev/null || apt-get install -y -q python3-paramiko
+/usr/bin/python3 -c "import paramiko" 2>/dev/null || { apt-get update -q; apt-get install -y -q python3-paramiko; }
 dotnet tool restore > /dev/null
 dotnet build SelviDor.csproj -v q -nologo
 bash stubs/servers.sh start
