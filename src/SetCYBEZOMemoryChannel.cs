@@ -61,7 +61,7 @@ namespace SelviDor
                                 oar.ConrepName.Add("Intel_Memory_Channel_Mode_Gen8");
                                 // The name passed is the one just appended, which is the last
                                 // entry of ConrepName.
-                                result = SaveConrepValue(oar, ref lstGeneratedOutput, oar.Connection.ConnectionInfo.ConrepDataFile, oar.ConrepName[oar.ConrepName.Count - 1], oar.Parameters["MemoryChannelMode"].ToString());
+                                result = SaveConrepValue(oar, ref lstGeneratedOutput, "MemoryChannelMode", oar.ConrepName[oar.ConrepName.Count - 1], oar.Parameters["MemoryChannelMode"].ToString());
                                 if (result)
                                 {
                                     oar.Result = lstGeneratedOutput;

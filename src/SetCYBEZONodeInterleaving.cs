@@ -55,7 +55,7 @@ namespace SelviDor
                             oar.ConrepName.Add("Node_Interleaving");
                             // A null NodeInterleaving throws here. The outer catch then records it
                             // and moves on to the next server.
-                            result = SaveConrepValue(oar, ref lstGeneratedOutput, oar.Connection.ConnectionInfo.ConrepDataFile, oar.ConrepName[oar.ConrepName.Count - 1], oar.Parameters["NodeInterleaving"].ToString());
+                            result = SaveConrepValue(oar, ref lstGeneratedOutput, "NodeInterleaving", oar.ConrepName[oar.ConrepName.Count - 1], oar.Parameters["NodeInterleaving"].ToString());
                             if (result)
                             {
                                 oar.Result = lstGeneratedOutput;
@@ -72,7 +72,7 @@ namespace SelviDor
                             try
                             {
                                 oar.ConrepName.Add("AMD_RevF_Node_Interleaving");
-                                result = SaveConrepValue(oar, ref lstGeneratedOutput, oar.Connection.ConnectionInfo.ConrepDataFile, oar.ConrepName[oar.ConrepName.Count - 1], oar.Parameters["NodeInterleaving"].ToString());
+                                result = SaveConrepValue(oar, ref lstGeneratedOutput, "NodeInterleaving", oar.ConrepName[oar.ConrepName.Count - 1], oar.Parameters["NodeInterleaving"].ToString());
                                 if (result)
                                 {
                                     oar.Result = lstGeneratedOutput;

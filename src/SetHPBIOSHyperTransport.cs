@@ -84,7 +84,7 @@ namespace SelviDor
                             if (conrepValueName.Equals("HyperTransport_G7"))
                             {
                                 if (CheckRomFamily(ConnectionRecord.Connection.ConnectionInfo.OriginatingFamily, checkRomFamily))
-                                    checkResult = SaveConrepValue(ConnectionRecord, ref results, ConnectionRecord.Connection.ConnectionInfo.ConrepDataFile, conrepValueName, ConnectionRecord.Parameters["Frequency"].ToString());
+                                    checkResult = SaveConrepValue(ConnectionRecord, ref results, "Frequency", conrepValueName, ConnectionRecord.Parameters["Frequency"].ToString());
                                 else
                                     ConnectionRecord.Status = SelviDortatus.Error;
                             }

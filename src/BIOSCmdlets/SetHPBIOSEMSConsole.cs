@@ -164,10 +164,10 @@ namespace SelviDor.BIOSCmdlets
             try
             {
                 para = "EMSConsole";
-                if (oar.Parameters[para] != null && ((ParameterDetail)m_InputData[para]).parameterMapToConrepName != null)
+                if (oar.Parameters[para] != null && oar.ParameterMapToConrepName[para] != null)
                 {
                     bool paraPXExistInConrepOrNot = false;
-                    foreach (String nodePare in ((ParameterDetail)m_InputData[para]).parameterMapToConrepName)
+                    foreach (String nodePare in oar.ParameterMapToConrepName[para])
                     {
                         // A parameter counts as supported if any of its mapped names has at least
                         // one matching Section element.
