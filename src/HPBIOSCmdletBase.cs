@@ -1124,7 +1124,7 @@ namespace SelviDor
             // means no hint.
             if (pd.parameterValidateValues != null)
             {
-                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_VALUE"), pd.parameterValidateValues.GetKeysString());
+                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_VALUE"), pd.parameterName, pd.parameterValidateValues.GetKeysString());
             }
             else if (pd.parameterMinRange != 0 || pd.parameterMaxRange != 0)
             {

@@ -54,10 +54,10 @@ namespace SelviDor
                         // Reads the current IPL_Order value from the data file. Index 0 of
                         // ConrepName is taken as IPL_Order, so it must be the first name added.
                         ConnectionRecord.ConrepValue.Add(GetConrepValue(ref results, ConnectionRecord.Connection.ConnectionInfo.ConrepDataFile, ConnectionRecord.ConrepName[0]));
-                        // The first results entry is the current value. It is removed before
-                        // results is passed to the save.
-                        string curValue = results[0];
-                        results.RemoveAt(0);
+                        // The current value is the one GetConrepValue returned. The section it
+                        // added to results is dropped before results is passed to the save.
+                        string curValue = ConnectionRecord.ConrepValue[0];
+                        results.Clear();
                         // A null current value is reported as the platform not meeting the
                         // setting.
                         if (curValue != null)
