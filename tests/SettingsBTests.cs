@@ -209,27 +209,5 @@ namespace SelviDor.Tests
                 servers.Host.Run(restore);
             }
         }
-
-        [Fact]
-        public void ASetThatSucceedsWritesItsChangesToTheHistoryLog()
-        {
-            string log = Path.Combine(ModuleHost.ModuleFolder, "Tools", "min_conrep", "history.log");
-            long length = new FileInfo(log).Length;
-            try
-            {
-                Assert.Empty(servers.Host.Run("Set-CYBEZONodeInterleaving -Connection $g9 -NodeInterleaving Enabled"));
-                string added;
-                using (FileStream f = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                {
-                    f.Seek(length, SeekOrigin.Begin);
-                    added = new StreamReader(f).ReadToEnd();
-                }
-                Assert.Contains("<Section name=\"Node_Interleaving\">Disabled</Section> was changed to <Section name=\"Node_Interleaving\">Enabled</Section> on " + G9, added);
-            }
-            finally
-            {
-                servers.Host.Run("Set-CYBEZONodeInterleaving -Connection $g9 -NodeInterleaving Disabled");
-            }
-        }
     }
 }

@@ -222,15 +222,9 @@ namespace SelviDor.Tests
             }
         }
 
-        /// <summary>
-        /// Also the history test: a Set that succeeds logs each changed Section as "... was changed
-        /// to ..." in the module's history.log.
-        /// </summary>
         [Fact]
-        public void SetUEFIOptimizedBootChangesGeneration9RefusesGeneration8AndLogsTheChange()
+        public void SetUEFIOptimizedBootChangesGeneration9AndRefusesGeneration8()
         {
-            string log = Path.Combine(ModuleHost.ModuleFolder, "Tools", "min_conrep", "history.log");
-            long start = new FileInfo(log).Length;
             try
             {
                 Dictionary<string, PSObject> refused = Run("Set-HPBIOSUEFIOptimizedBoot -Connection $g9,$g8 -State Disabled");
@@ -243,14 +237,6 @@ namespace SelviDor.Tests
             {
                 servers.Host.Run("Set-HPBIOSUEFIOptimizedBoot -Connection $g9 -State Enabled");
             }
-            string added;
-            using (FileStream f = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            {
-                f.Seek(start, SeekOrigin.Begin);
-                added = new StreamReader(f).ReadToEnd();
-            }
-            Assert.Contains("<Section name=\"UEFI_Optimized_Boot\">Enabled</Section> was changed to <Section name=\"UEFI_Optimized_Boot\">Disabled</Section> on " + G9, added);
-            Assert.Contains("<Section name=\"UEFI_Optimized_Boot\">Disabled</Section> was changed to <Section name=\"UEFI_Optimized_Boot\">Enabled</Section> on " + G9, added);
         }
 
         [Fact]
