@@ -47,7 +47,7 @@ namespace SelviDor
                         List<String> lstGeneratedOutput = new List<string>();
                         HPBIOSNet.GetInstance().ExecuteGetCommand(oar);
                         // The parameter is optional. When it is null nothing is saved, and the
-                        // write below still runs if Status is still Default.
+                        // write below still runs if Status is still OK.
                         if (oar.Parameters["MemoryProximityReportingForIO"] != null)
                         {
                             bool result = false;

@@ -562,7 +562,7 @@ namespace SelviDor
                         }
                     }
 
-                    // The set command runs only while the status is still Normal. One parameter
+                    // The set command runs only while the status is still OK. One parameter
                     // whose SaveConrepValue returned false therefore blocks every other parameter
                     // on this record, so nothing is written to that server.
                     if (r.Status == SelviDortatus.OK)

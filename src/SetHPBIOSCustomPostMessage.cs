@@ -71,7 +71,7 @@ namespace SelviDor
                         }
                     }                    
 
-                    // Also reached with status still NoError when no message was given. In that
+                    // Also reached with status still OK when no message was given. In that
                     // case the push runs without an edit from this cmdlet.
                     if (sshConnectionRecord.Status == SelviDortatus.OK)
                     {

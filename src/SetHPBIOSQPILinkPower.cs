@@ -45,7 +45,7 @@ namespace SelviDor
         /// <summary>
         /// Per record: only Intel processors go on. The parameters are checked against the server
         /// and the current settings are fetched. Each given value is saved, and the set command is
-        /// sent only if the status is still Success.
+        /// sent only if the status is still OK.
         /// </summary>
         protected override void ProcessCommand(List<HPBIOSRecord> HPBIOSRecords)
         {

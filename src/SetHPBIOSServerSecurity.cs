@@ -425,7 +425,7 @@ namespace SelviDor
                         }
                     }
 
-                    // The write is sent only while the record is still IN_PROCESS. One failed save
+                    // The write is sent only while the record is still OK. One failed save
                     // or a platform rejection means none of the values saved for this record reach
                     // the server. All values that did save go out together in this single
                     // ExecuteSetCommand call.

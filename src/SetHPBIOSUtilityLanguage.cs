@@ -78,7 +78,7 @@ namespace SelviDor
                     {
                         // Before Gen9 two settings are written: a locale code in Language and a
                         // numeric code in RBSU_Language. Both must succeed for the record to keep
-                        // its Empty status.
+                        // its OK status.
                         if(p < 9)
                         {
                             bool b1 = false, b2 = false;
@@ -143,7 +143,7 @@ namespace SelviDor
                         }                        
                     }
 
-                    // Empty status means no check or save failed, and only then is the
+                    // OK status means no check or save failed, and only then is the
                     // configuration pushed to the server. The output of that load is then parsed
                     // for errors.
                     if (r.Status == SelviDortatus.OK)
