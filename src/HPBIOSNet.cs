@@ -70,7 +70,7 @@ namespace SelviDor
 
         public bool ExecuteInitCommand(HPBIOSSSHConnectionRecord oar)
         {
-            oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+            oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}{1}", DateTime.Now, oar.IP.Replace(".", ""));
             string timestampstring = "_" + oar.Connection.ConnectionInfo.ExecutionTimeString;
 
             HPBIOSSingletonResource.GetInstance().WriteLog(String.Format("Executing Init operation to {0} and timestamp is {1}", oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
@@ -353,7 +353,7 @@ namespace SelviDor
             {
                 throw new Exception(HPBIOSSingletonResource.GetInstance().GetString("MSG_CONN_DISCONNECT"));
             }
-            oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+            oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}{1}", DateTime.Now, oar.IP.Replace(".", ""));
             HPBIOSSingletonResource.GetInstance().WriteLog(String.Format("Executing CONREP get operation to {0} and timestamp is {1}", oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
  
             string timestampstring = "_" + oar.Connection.ConnectionInfo.ExecutionTimeString;

@@ -62,7 +62,7 @@ namespace SelviDor
                             List<string> results = new List<string>();
                             HPBIOSNet.GetInstance().ExecuteGetCommand(ConnectionRecord);
                             mainResult = SaveConrepValue(ConnectionRecord, ref results,
-                                ConnectionRecord.Connection.ConnectionInfo.ConrepDataFile,
+                                "IntelTurboBoost",
                                 ConnectionRecord.ConrepName[ConnectionRecord.ConrepName.Count - 1],
                                 ConnectionRecord.Parameters["IntelTurboBoost"].ToString());
 

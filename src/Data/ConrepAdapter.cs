@@ -32,7 +32,7 @@ namespace SelviDor.Data
                     throw new Exception(HPBIOSSingletonResource.GetInstance().GetString("MSG_CONN_DISCONNECT"));
                 }
 
-                oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now);
+                oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}{1}", DateTime.Now, oar.IP.Replace(".", ""));
                 HPBIOSSingletonResource.GetInstance().WriteLog(String.Format("2Executing CONREP get operation to {0} and timestamp is {1}", oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
 
                 string timestamp = "_" + oar.Connection.ConnectionInfo.ExecutionTimeString;

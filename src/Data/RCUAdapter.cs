@@ -122,9 +122,9 @@ namespace SelviDor.Data
                 }
 
                 //generate the execution id
-                oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}", System.DateTime.Now);
+                oar.Connection.ConnectionInfo.ExecutionTimeString = String.Format("{0:yyyyMMddHHmmssffff}{1}", System.DateTime.Now, oar.IP.Replace(".", ""));
                 // The stamp is stored before the id and file paths are built, so the command, the
-                // flag file and both result files share one 18-digit stamp.
+                // flag file and both result files share one stamp (time, then the address digits).
                 HPBIOSSingletonResource.GetInstance().WriteLog(String.Format("2Executing RCU get operation to {0} and timestamp is {1}",
                                                                     oar.IP, oar.Connection.ConnectionInfo.ExecutionTimeString));
 
