@@ -257,17 +257,19 @@ namespace SelviDor
                     // example, 10 records give 10 work items, and 600 records give 256.
                     this.m_multithreading_max_thread_num = m_CYBEZORecords.Count > this.m_multithreading_max_thread_num ? this.m_multithreading_max_thread_num : m_CYBEZORecords.Count;
                     WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_THREAD_COUNT"), this.CmdletType == HPBIOSCmdletType.HPBIOSCmdletType_CONNECTHPBIOS ? "IP" : "Connection", this.m_multithreading_max_thread_num, m_CYBEZORecords.Count));
-                    // add all work items to the pool.
-                    for (int i = 0; i < this.m_multithreading_max_thread_num; i++)
+                    // add all work items to the pool. Workers count the shared counter down as they
+                    // finish, so the loop reads its own copy.
+                    int threadNum = this.m_multithreading_max_thread_num;
+                    for (int i = 0; i < threadNum; i++)
                     {
                         HPBIOSSSHConnectionRecordExtentsion hpbioscard = new HPBIOSSSHConnectionRecordExtentsion();
                         hpbioscard.ThisCmdlet = this;
                         hpbioscard.HPBIOSRecords.Add(m_CYBEZORecords[i]);
-                        int j = i + this.m_multithreading_max_thread_num;
+                        int j = i + threadNum;
                         while (j < m_CYBEZORecords.Count)
                         {
                             hpbioscard.HPBIOSRecords.Add(m_CYBEZORecords[j]);
-                            j = j + this.m_multithreading_max_thread_num;
+                            j = j + threadNum;
                         }
                         // Queue the work item.
                         ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadProc), hpbioscard);
