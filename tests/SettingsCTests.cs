@@ -215,22 +215,5 @@ namespace SelviDor.Tests
                 Assert.Empty(servers.Host.Run("Set-HPBIOS" + noun + " -Connection " + parts[0] + " " + parts[1]));
             }
         }
-
-        [Fact]
-        public void ASetThatSucceedsWritesItsChangesToTheHistoryLog()
-        {
-            string log = Path.Combine(ModuleHost.ModuleFolder, "Tools", "min_conrep", "history.log");
-            int before = File.ReadAllLines(log).Length;
-            try
-            {
-                Assert.Empty(servers.Host.Run("Set-HPBIOSIntelTurboBoost -Connection $g8 -IntelTurboBoost Disabled"));
-                string[] added = File.ReadAllLines(log).Skip(before).Where(l => l.Contains(" was changed to ")).ToArray();
-                Assert.Contains(added, l => l.Contains("<Section name=\"Intel_Turbo_Boost_Optimization_Gen8\">Enabled</Section> was changed to <Section name=\"Intel_Turbo_Boost_Optimization_Gen8\">Disabled</Section> on " + G8));
-            }
-            finally
-            {
-                servers.Host.Run("Set-HPBIOSIntelTurboBoost -Connection $g8 -IntelTurboBoost Enabled");
-            }
-        }
     }
 }

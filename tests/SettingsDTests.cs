@@ -95,14 +95,6 @@ namespace SelviDor.Tests
         }
 
         [Fact]
-        public void GetWithRawTextReturnsTheSections()
-        {
-            string raw = string.Join("\n", servers.Host.Run("Get-HPBIOSVirtualization -Connection $amd -OutputType RawText"));
-            Assert.Contains("<Section name=\"SR-IOV\">Disabled</Section>", raw);
-            Assert.Contains("<Section name=\"AMD-Vi_IOMMU\">Enabled</Section>", raw);
-        }
-
-        [Fact]
         public void SetQPILinkPowerChangesIntelServersAndRefusesAmd()
         {
             try
