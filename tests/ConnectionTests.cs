@@ -52,7 +52,18 @@ namespace SelviDor.Tests
                 var test = host.Run("Test-HPBIOSConnection -Connection $c").Single();
                 Assert.Equal("Error", Property(test, "StatusType").ToString());
                 Assert.StartsWith("Disconnected", Property(test, "StatusMessage").ToString());
+
+                Assert.Empty(host.Run("Get-HPBIOSBootMode -Connection $c"));
+                Assert.Contains("disconnected", host.LastErrors.Single());
             }
+        }
+
+        [Fact]
+        public void GetTakesTheConnectionByPositionAndThroughThePipeline()
+        {
+            Assert.Equal("10.254.0.2", Property(servers.Host.Run("Get-HPBIOSBootMode $g9").Single(), "IP"));
+            var piped = servers.Host.Run("$g9, $g8 | Get-HPBIOSBootMode");
+            Assert.Equal(new[] { "10.254.0.2", "10.254.0.3" }, piped.Select(o => (string)Property(o, "IP")).OrderBy(ip => ip));
         }
 
         [Fact]
