@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Management.Automation;
 using Xunit;
 
 namespace SelviDor.Tests
@@ -12,6 +15,10 @@ namespace SelviDor.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
+        public const string G9 = "10.254.0.2";
+        public const string G8 = "10.254.0.3";
+        public const string Amd = "10.254.0.4";
+
         public const string Connect =
             "$pw = ConvertTo-SecureString 'admin-pass' -AsPlainText -Force; " +
             "$cred = [pscredential]::new('admin', $pw); " +
@@ -25,6 +32,23 @@ namespace SelviDor.Tests
             Servers("start");
             Host = new ModuleHost();
             Host.Run(Connect);
+        }
+
+        /// <summary>
+        /// A property's value as text, or null when the object has no such property.
+        /// </summary>
+        public static string Property(PSObject o, string name)
+        {
+            PSPropertyInfo p = o.Properties[name];
+            return p == null || p.Value == null ? null : p.Value.ToString();
+        }
+
+        /// <summary>
+        /// Runs a script in the connected host and returns its objects by IP.
+        /// </summary>
+        public Dictionary<string, PSObject> ByIP(string script)
+        {
+            return Host.Run(script).ToDictionary(o => Property(o, "IP"));
         }
 
         public static void Servers(string verb)

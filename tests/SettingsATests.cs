@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Management.Automation;
 using Xunit;
+using static SelviDor.Tests.ServerFixture;
 
 namespace SelviDor.Tests
 {
@@ -16,9 +17,6 @@ namespace SelviDor.Tests
     [Collection("servers")]
     public class SettingsATests
     {
-        private const string G9 = "10.254.0.2";
-        private const string G8 = "10.254.0.3";
-        private const string Amd = "10.254.0.4";
         private const string Platform = "!platform";
         private const string Processor = "!processor";
         private const string PlatformMessage = "The number of the platform device is not meet expectation";
@@ -34,19 +32,6 @@ namespace SelviDor.Tests
         private Collection<PSObject> Run(string script)
         {
             return servers.Host.Run(script);
-        }
-
-        private static string Property(PSObject o, string name)
-        {
-            PSPropertyInfo p = o.Properties[name];
-            return p == null || p.Value == null ? null : p.Value.ToString();
-        }
-
-        private Dictionary<string, PSObject> ByIP(string script)
-        {
-            Collection<PSObject> output = Run(script);
-            Assert.Empty(servers.Host.LastErrors);
-            return output.ToDictionary(o => Property(o, "IP"));
         }
 
         /// <summary>
@@ -104,7 +89,7 @@ namespace SelviDor.Tests
             Platform, Platform)]
         public void GetReturnsEachServersStoredValues(string group, string g9, string g8, string amd)
         {
-            Dictionary<string, PSObject> results = ByIP("Get-HPBIOS" + group + " -Connection $g9,$g8,$amd");
+            Dictionary<string, PSObject> results = servers.ByIP("Get-HPBIOS" + group + " -Connection $g9,$g8,$amd");
             Assert.Equal(3, results.Count);
             Check(results[G9], g9);
             Check(results[G8], g8);
@@ -114,7 +99,7 @@ namespace SelviDor.Tests
         [Fact]
         public void GetBootControllerOrderNamesEachControllerFromThePciInfo()
         {
-            Dictionary<string, PSObject> results = ByIP("Get-HPBIOSBootControllerOrder -Connection $g9,$g8,$amd");
+            Dictionary<string, PSObject> results = servers.ByIP("Get-HPBIOSBootControllerOrder -Connection $g9,$g8,$amd");
             Assert.Equal(new[] { "Ctlr:1  PCI Embedded  Smart Array P440ar Controller", "Ctlr:2  PCI Embedded  HP Ethernet 1Gb 4-port 331i Adapter", "Ctlr:3  PCI Slot 2  HP Ethernet 10Gb 2-port 560SFP+ Adapter" },
                 Controllers(results[G9]));
             Assert.Equal(new[] { "Ctlr:1  PCI Embedded  Smart Array P420i Controller", "Ctlr:2  PCI Embedded  HP Ethernet 1Gb 4-port 331FLR Adapter", "Ctlr:3  PCI Slot 1  HP Ethernet 10Gb 2-port 560SFP+ Adapter" },
@@ -146,7 +131,7 @@ namespace SelviDor.Tests
             {
                 Collection<PSObject> set = Run("Set-HPBIOSACPI_SLIT -Connection $g9,$g8,$amd -SystemLocalityInformationTable Disabled");
                 CheckRefused(set.Single(), Amd, "At least SystemLocalityInformationTable selected");
-                Dictionary<string, PSObject> after = ByIP("Get-HPBIOSACPI_SLIT -Connection $g9,$g8");
+                Dictionary<string, PSObject> after = servers.ByIP("Get-HPBIOSACPI_SLIT -Connection $g9,$g8");
                 Check(after[G9], "SystemLocalityInformationTable=Disabled");
                 Check(after[G8], "SystemLocalityInformationTable=Disabled");
             }
@@ -163,7 +148,7 @@ namespace SelviDor.Tests
             {
                 Collection<PSObject> set = Run("Set-HPBIOSAdminInfo -Connection $g9,$g8 -AdminName 'Ada Quinn' -AdminPagerNumber '+1 555 0111'");
                 CheckRefused(set.Single(), G9, "At least AdminPagerNumber selected");
-                Dictionary<string, PSObject> after = ByIP("Get-HPBIOSAdminInfo -Connection $g9,$g8");
+                Dictionary<string, PSObject> after = servers.ByIP("Get-HPBIOSAdminInfo -Connection $g9,$g8");
                 Check(after[G9], "AdminName=Dana Whitfield");
                 Check(after[G8], "AdminName=Ada Quinn|AdminPhoneNumber=+1 555 0178|AdminPagerNumber=+1 555 0111|AdminOtherInfo=Rack A2, data hall 1");
             }
@@ -181,7 +166,7 @@ namespace SelviDor.Tests
                 Assert.Empty(Run("Set-HPBIOSAdvancedMemoryProtection -Connection $g9,$g8 -AdvancedMemoryProtection Online_Spare_with_Advanced_ECC"));
                 Collection<PSObject> set = Run("Set-HPBIOSAdvancedMemoryProtection -Connection $g8,$g9 -AdvancedMemoryProtection Mirrored_Memory_with_Advanced_ECC_Support");
                 CheckRefused(set.Single(), G8, "Wrong value input for type Enum: Mirrored_Memory_with_Advanced_ECC_Support");
-                Dictionary<string, PSObject> after = ByIP("Get-HPBIOSAdvancedMemoryProtection -Connection $g9,$g8");
+                Dictionary<string, PSObject> after = servers.ByIP("Get-HPBIOSAdvancedMemoryProtection -Connection $g9,$g8");
                 Check(after[G9], "AdvancedMemoryProtection=Mirrored Memory with Advanced ECC Support");
                 Check(after[G8], "AdvancedMemoryProtection=Online Spare with Advanced ECC");
             }
@@ -200,7 +185,7 @@ namespace SelviDor.Tests
                 Assert.Empty(Run("Set-HPBIOSAdvancedSystemROMOption -Connection $g9,$g8" + string.Format(Options, "Switch_to_Backup_ROM", "Disabled", "Disabled")));
                 Collection<PSObject> set = Run("Set-HPBIOSAdvancedSystemROMOption -Connection $g8 -MPSTableMode Auto_Set");
                 CheckRefused(set.Single(), G8, "Wrong value input for type Enum: Auto_Set");
-                Dictionary<string, PSObject> after = ByIP("Get-HPBIOSAdvancedSystemROMOption -Connection $g9,$g8");
+                Dictionary<string, PSObject> after = servers.ByIP("Get-HPBIOSAdvancedSystemROMOption -Connection $g9,$g8");
                 const string Changed = "ROMSelection=Switch to Backup ROM|NMIDebugButton=Disabled|PCIBusPaddingOption=Disabled|ConsistentDeviceNaming=Disabled|NetworkBootRetrySupport=Disabled";
                 Check(after[G9], Changed);
                 Check(after[G8], Changed + "|MPSTableMode=Full Table");
@@ -218,7 +203,7 @@ namespace SelviDor.Tests
             {
                 Collection<PSObject> set = Run("Set-HPBIOSBootControllerOrder -Connection $g9,$g8 -BootControllerOrder '3,1,2'; Set-HPBIOSBootControllerOrder -Connection $amd -BootControllerOrder '1,1'");
                 CheckRefused(set.Single(), Amd, "Wrong order number or duplicated orders input.");
-                Dictionary<string, PSObject> after = ByIP("Get-HPBIOSBootControllerOrder -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> after = servers.ByIP("Get-HPBIOSBootControllerOrder -Connection $g9,$g8,$amd");
                 Assert.Equal("Ctlr:1  PCI Slot 2  HP Ethernet 10Gb 2-port 560SFP+ Adapter", Controllers(after[G9])[0]);
                 Assert.Equal(new[] { "Ctlr:1  PCI Slot 1  HP Ethernet 10Gb 2-port 560SFP+ Adapter", "Ctlr:2  PCI Embedded  Smart Array P420i Controller", "Ctlr:3  PCI Embedded  HP Ethernet 1Gb 4-port 331FLR Adapter" },
                     Controllers(after[G8]));
@@ -253,7 +238,7 @@ namespace SelviDor.Tests
             try
             {
                 Assert.Empty(Run("Set-HPBIOSCustomPostMessage -Connection $g9,$g8 -CustomPostMessage 'Authorized use only'"));
-                Dictionary<string, PSObject> after = ByIP("Get-HPBIOSCustomPostMessage -Connection $g9,$g8");
+                Dictionary<string, PSObject> after = servers.ByIP("Get-HPBIOSCustomPostMessage -Connection $g9,$g8");
                 Check(after[G9], "CustomPostMessage=Authorized use only");
                 Check(after[G8], "CustomPostMessage=Authorized use only");
             }
@@ -268,7 +253,7 @@ namespace SelviDor.Tests
         {
             try
             {
-                Dictionary<string, PSObject> set = ByIP("Set-HPBIOSDataDirectIO -Connection $g9,$g8,$amd -DataDirectIO Disabled");
+                Dictionary<string, PSObject> set = servers.ByIP("Set-HPBIOSDataDirectIO -Connection $g9,$g8,$amd -DataDirectIO Disabled");
                 Assert.Equal(2, set.Count);
                 CheckRefused(set[G9], G9, "Selected number of the platform device conditions is not meet expectation: At least DataDirectIO selected.");
                 CheckRefused(set[Amd], Amd, "Selected number of the procrssors number conditions is not meet expectation: At least DataDirectIO selected.");
@@ -287,7 +272,7 @@ namespace SelviDor.Tests
             {
                 Collection<PSObject> set = Run("Set-HPBIOSIPLOrder -Connection $g9,$g8,$amd -IPLOrder 'hd pxe-04 cdrom floppy usb'");
                 CheckRefused(set.Single(), G9, "Wrong devices in the IPLOrder.\nSupported devices are: cdrom usb hd pxe-04");
-                Dictionary<string, PSObject> after = ByIP("Get-HPBIOSIPLOrder -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> after = servers.ByIP("Get-HPBIOSIPLOrder -Connection $g9,$g8,$amd");
                 Check(after[G9], "IPLOrder=cdrom usb hd pxe-04");
                 Check(after[G8], "IPLOrder=hd pxe-04 cdrom floppy usb");
                 Check(after[Amd], "IPLOrder=hd pxe-04 cdrom floppy usb");

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Management.Automation;
 using Xunit;
+using static SelviDor.Tests.ServerFixture;
 
 namespace SelviDor.Tests
 {
@@ -15,9 +16,6 @@ namespace SelviDor.Tests
     [Collection("servers")]
     public class SettingsBTests
     {
-        private const string G9 = "10.254.0.2";
-        private const string G8 = "10.254.0.3";
-        private const string Amd = "10.254.0.4";
         private const string All = "$g9,$g8,$amd";
 
         // Fragments of the resource messages.
@@ -32,17 +30,6 @@ namespace SelviDor.Tests
         public SettingsBTests(ServerFixture servers)
         {
             this.servers = servers;
-        }
-
-        private static string Property(PSObject o, string name)
-        {
-            PSPropertyInfo p = o.Properties[name];
-            return p == null || p.Value == null ? null : p.Value.ToString();
-        }
-
-        private Dictionary<string, PSObject> RunByIP(string script)
-        {
-            return servers.Host.Run(script).ToDictionary(o => Property(o, "IP"));
         }
 
         /// <summary>
@@ -108,7 +95,7 @@ namespace SelviDor.Tests
         [MemberData(nameof(Gets))]
         public void GetReturnsTheStoredValues(string get, string g9, string g8, string amd)
         {
-            var result = RunByIP(get + " -Connection " + All);
+            var result = servers.ByIP(get + " -Connection " + All);
             AssertObject(G9, result.GetValueOrDefault(G9), g9);
             AssertObject(G8, result.GetValueOrDefault(G8), g8);
             AssertObject(Amd, result.GetValueOrDefault(Amd), amd);
@@ -187,7 +174,7 @@ namespace SelviDor.Tests
         {
             try
             {
-                var refused = RunByIP(set);
+                var refused = servers.ByIP(set);
                 Assert.Empty(servers.Host.LastErrors);
                 var expectedErrors = errors.Split(';', System.StringSplitOptions.RemoveEmptyEntries)
                     .ToDictionary(e => e.Substring(0, e.IndexOf('=')), e => e.Substring(e.IndexOf('=') + 1));
@@ -198,7 +185,7 @@ namespace SelviDor.Tests
                 }
 
                 var expected = after.Split(';').ToDictionary(e => e.Substring(0, e.IndexOf(':')), e => e.Substring(e.IndexOf(':') + 1));
-                var result = RunByIP(get + " -Connection " + string.Join(",", expected.Keys.Select(ip => ip == G9 ? "$g9" : ip == G8 ? "$g8" : "$amd")));
+                var result = servers.ByIP(get + " -Connection " + string.Join(",", expected.Keys.Select(ip => ip == G9 ? "$g9" : ip == G8 ? "$g8" : "$amd")));
                 foreach (var e in expected)
                 {
                     AssertObject(e.Key, result.GetValueOrDefault(e.Key), e.Value);

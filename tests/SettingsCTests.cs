@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Management.Automation;
 using Xunit;
+using static SelviDor.Tests.ServerFixture;
 
 namespace SelviDor.Tests
 {
@@ -15,9 +16,6 @@ namespace SelviDor.Tests
     [Collection("servers")]
     public class SettingsCTests
     {
-        private const string G9 = "10.254.0.2";
-        private const string G8 = "10.254.0.3";
-        private const string Amd = "10.254.0.4";
         private const string PlatformGet = "   . The number of the platform device is not meet expectation";
         private const string ProcessorGet = " . The number of the processors is not meet expectation";
         private const string PlatformSet = "Selected number of the platform device conditions is not meet expectation: At least {0} selected.";

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Management.Automation;
 using System.Xml.Linq;
 using Xunit;
+using static SelviDor.Tests.ServerFixture;
 
 namespace SelviDor.Tests
 {
@@ -15,9 +16,6 @@ namespace SelviDor.Tests
     [Collection("servers")]
     public class SettingsDTests
     {
-        private const string G9 = "10.254.0.2";
-        private const string G8 = "10.254.0.3";
-        private const string Amd = "10.254.0.4";
 
         private static readonly string[] RecordProperties = { "IP", "Hostname", "StatusType", "StatusMessage" };
 
@@ -28,22 +26,10 @@ namespace SelviDor.Tests
             this.servers = servers;
         }
 
-        private static string Property(PSObject o, string name)
-        {
-            PSPropertyInfo p = o.Properties[name];
-            return p == null || p.Value == null ? null : p.Value.ToString();
-        }
-
         private static string Resource(string key)
         {
             XDocument resx = XDocument.Load(Path.Combine(ModuleHost.Root, "src", "resource", "SelviDor.resx"));
             return resx.Root.Elements("data").Single(d => (string)d.Attribute("name") == key).Element("value").Value;
-        }
-
-        /// <summary>Runs a script and returns its objects by IP.</summary>
-        private Dictionary<string, PSObject> Run(string script)
-        {
-            return servers.Host.Run(script).ToDictionary(o => Property(o, "IP"));
         }
 
         private static void AssertValues(PSObject o, string expected)
@@ -80,7 +66,7 @@ namespace SelviDor.Tests
         [InlineData("Virtualization", "CPU_Virtualization=Enabled|SR_IOV=Disabled|Intel_VT_d2=Enabled", "CPU_Virtualization=Enabled|SR_IOV=Disabled|Intel_VT_d2=Enabled", "CPU_Virtualization=Enabled|SR_IOV=Disabled|AMD_Vi_IOMMU=Enabled")]
         public void GetReturnsEachServersStoredValues(string group, string g9, string g8, string amd)
         {
-            Dictionary<string, PSObject> got = Run("Get-HPBIOS" + group + " -Connection $g9,$g8,$amd");
+            Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOS" + group + " -Connection $g9,$g8,$amd");
             foreach (KeyValuePair<string, string> expected in new Dictionary<string, string> { { G9, g9 }, { G8, g8 }, { Amd, amd } })
             {
                 if (expected.Value.StartsWith("!"))
@@ -99,11 +85,11 @@ namespace SelviDor.Tests
         {
             try
             {
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSQPILinkPower -Connection $g9,$g8,$amd -State Disabled -Frequency Min_QPI_Speed");
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSQPILinkPower -Connection $g9,$g8,$amd -State Disabled -Frequency Min_QPI_Speed");
                 Assert.Equal(new[] { Amd }, refused.Keys);
                 AssertRefused(refused[Amd], Resource("MSG_PROCESSOR_NOT_MEET"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSQPILinkPower -Connection $g9,$g8");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSQPILinkPower -Connection $g9,$g8");
                 AssertValues(got[G9], "IntelQPILinkPowerManagement=Disabled|IntelQPILinkFrequency=Min QPI Speed");
                 AssertValues(got[G8], "IntelQPILinkPowerManagement=Disabled|IntelQPILinkFrequency=Min QPI Speed");
             }
@@ -118,11 +104,11 @@ namespace SelviDor.Tests
         {
             try
             {
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSRedundantPowerSupplyMode -Connection $g9,$g8,$amd -Mode Odd_Standby");
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSRedundantPowerSupplyMode -Connection $g9,$g8,$amd -Mode Odd_Standby");
                 Assert.Equal(new[] { Amd }, refused.Keys);
                 AssertRefused(refused[Amd], string.Format(Resource("MSG_WRONG_VALUE_INPUT_1"), "Odd_Standby"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSRedundantPowerSupplyMode -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSRedundantPowerSupplyMode -Connection $g9,$g8,$amd");
                 AssertValues(got[G9], "RedundantPowerSupplyMode=High Efficiency Odd Standby");
                 AssertValues(got[G8], "RedundantPowerSupplyMode=High Efficiency Odd Standby");
                 AssertValues(got[Amd], "RedundantPowerSupplyMode=Balanced Mode");
@@ -138,12 +124,12 @@ namespace SelviDor.Tests
         {
             try
             {
-                Assert.Empty(Run("Set-HPBIOSSerialConsole -Connection $g9,$g8 -ConsolePort COM2 -BaudRate 57600"));
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSSerialConsole -Connection $g9,$amd -EmulationMode ANSI");
+                Assert.Empty(servers.ByIP("Set-HPBIOSSerialConsole -Connection $g9,$g8 -ConsolePort COM2 -BaudRate 57600"));
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSSerialConsole -Connection $g9,$amd -EmulationMode ANSI");
                 Assert.Equal(new[] { Amd }, refused.Keys);
                 AssertRefused(refused[Amd], string.Format(Resource("MSG_WRONG_VALUE_INPUT_1"), "ANSI"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSSerialConsole -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSSerialConsole -Connection $g9,$g8,$amd");
                 AssertValues(got[G9], "SerialConsolePort=COM2|SerialConsoleEmulationMode=ANSI|SerialConsoleBaudRate=57600");
                 AssertValues(got[G8], "SerialConsolePort=COM2|SerialConsoleEmulationMode=VT100|SerialConsoleBaudRate=57600");
                 AssertValues(got[Amd], "SerialConsolePort=Auto|SerialConsoleEmulationMode=VT100|SerialConsoleBaudRate=115200");
@@ -159,12 +145,12 @@ namespace SelviDor.Tests
         {
             try
             {
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSSerialPort -Connection $g9,$g8,$amd -EmbeddedSerialPort COM2_IRQ3 -VirtualSerialPort COM2_IRQ3");
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSSerialPort -Connection $g9,$g8,$amd -EmbeddedSerialPort COM2_IRQ3 -VirtualSerialPort COM2_IRQ3");
                 Assert.Equal(new[] { G8, Amd }, refused.Keys.OrderBy(ip => ip));
                 Assert.All(refused.Values, r => AssertRefused(r, string.Format(Resource("MSG_WRONG_VALUE_INPUT_2"), "COM2_IRQ3")));
-                Assert.Empty(Run("Set-HPBIOSSerialPort -Connection $g8 -VirtualSerialPort Disabled"));
+                Assert.Empty(servers.ByIP("Set-HPBIOSSerialPort -Connection $g8 -VirtualSerialPort Disabled"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSSerialPort -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSSerialPort -Connection $g9,$g8,$amd");
                 AssertValues(got[G9], "EmbeddedSerialPort=COM3; IRQ5|VirtualSerialPort=COM2; IRQ3");
                 AssertValues(got[G8], "EmbeddedSerialPort=COM1; IRQ4|VirtualSerialPort=Disabled");
                 AssertValues(got[Amd], "EmbeddedSerialPort=COM1; IRQ4|VirtualSerialPort=COM2; IRQ3");
@@ -180,11 +166,11 @@ namespace SelviDor.Tests
         {
             try
             {
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSServerSecurity -Connection $g9,$g8,$amd -F11BootMenuPrompt Disabled -TPMFunctionality Disabled -TPMVisibility Hidden");
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSServerSecurity -Connection $g9,$g8,$amd -F11BootMenuPrompt Disabled -TPMFunctionality Disabled -TPMVisibility Hidden");
                 Assert.Equal(new[] { Amd }, refused.Keys);
                 AssertRefused(refused[Amd], string.Format(Resource("MSG_WRONG_VALUE_INPUT_1"), "Disabled"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSServerSecurity -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSServerSecurity -Connection $g9,$g8,$amd");
                 AssertValues(got[G9], "IntelligentProvisioningF10Prompt=Enabled|F11BootMenuPrompt=Disabled|TPMFunctionality=Disabled|TPMVisibility=Hidden|TPMBinding=Disabled");
                 AssertValues(got[G8], "IntelligentProvisioningF10Prompt=Enabled|F11BootMenuPrompt=Disabled|TPMFunctionality=Disabled|TPMVisibility=Hidden|TPMExpansionROMMeasuring=Disabled");
                 AssertValues(got[Amd], "IntelligentProvisioningF10Prompt=Enabled|F11BootMenuPrompt=Enabled");
@@ -202,9 +188,9 @@ namespace SelviDor.Tests
             {
                 Assert.Empty(servers.Host.Run("Set-HPBIOSServiceContact -Connection $g9,$g8 -ServiceContactOtherInfo ('x' * 29)"));
                 Assert.NotEmpty(servers.Host.LastErrors);
-                Assert.Empty(Run("Set-HPBIOSServiceContact -Connection $g9,$g8 -ServiceContactName 'Max Muster' -ServicePagerNumber 555-0199"));
+                Assert.Empty(servers.ByIP("Set-HPBIOSServiceContact -Connection $g9,$g8 -ServiceContactName 'Max Muster' -ServicePagerNumber 555-0199"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSServiceContact -Connection $g9,$g8");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSServiceContact -Connection $g9,$g8");
                 AssertValues(got[G9], "ServiceContactName=Max Muster|ServicePhoneNumber=555-0100|ServicePagerNumber=555-0199|ServiceContactOtherInfo=Rack 4, row B");
                 AssertValues(got[G8], "ServiceContactName=Max Muster|ServicePhoneNumber=555-0101|ServicePagerNumber=555-0199|ServiceContactOtherInfo=Lab 2");
             }
@@ -219,11 +205,11 @@ namespace SelviDor.Tests
         {
             try
             {
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSUEFIOptimizedBoot -Connection $g9,$g8 -State Disabled");
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSUEFIOptimizedBoot -Connection $g9,$g8 -State Disabled");
                 Assert.Equal(new[] { G8 }, refused.Keys);
                 AssertRefused(refused[G8], string.Format(Resource("MSG_WRONG_VALUE_INPUT_1"), "Disabled"));
 
-                AssertValues(Run("Get-HPBIOSUEFIOptimizedBoot -Connection $g9")[G9], "UEFIOptimizedBoot=Disabled");
+                AssertValues(servers.ByIP("Get-HPBIOSUEFIOptimizedBoot -Connection $g9")[G9], "UEFIOptimizedBoot=Disabled");
             }
             finally
             {
@@ -236,11 +222,11 @@ namespace SelviDor.Tests
         {
             try
             {
-                Assert.Empty(Run("Set-HPBIOSUtilityLanguage -Connection $g9,$g8 -Language Japanese"));
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSUtilityLanguage -Connection $amd -Language Simplified_Chinese");
+                Assert.Empty(servers.ByIP("Set-HPBIOSUtilityLanguage -Connection $g9,$g8 -Language Japanese"));
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSUtilityLanguage -Connection $amd -Language Simplified_Chinese");
                 AssertRefused(refused[Amd], string.Format(Resource("MSG_WRONG_VALUE_INPUT_1"), "Simplified_Chinese"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSUtilityLanguage -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSUtilityLanguage -Connection $g9,$g8,$amd");
                 AssertValues(got[G9], "Language=Japanese");
                 AssertValues(got[G8], "Language=Japanese");
                 AssertValues(got[Amd], "Language=English");
@@ -256,12 +242,12 @@ namespace SelviDor.Tests
         {
             try
             {
-                Assert.Empty(Run("Set-HPBIOSVideoOption -Connection $g9 -VideoOption Add-in_Video_Enabled_Embedded_Video_Disabled -EmbeddedVideoConnection Always_Enabled"));
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSVideoOption -Connection $g9,$g8,$amd -VideoOption Optional_Primary_Embedded_Disabled");
+                Assert.Empty(servers.ByIP("Set-HPBIOSVideoOption -Connection $g9 -VideoOption Add-in_Video_Enabled_Embedded_Video_Disabled -EmbeddedVideoConnection Always_Enabled"));
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSVideoOption -Connection $g9,$g8,$amd -VideoOption Optional_Primary_Embedded_Disabled");
                 Assert.Equal(new[] { G9 }, refused.Keys);
                 AssertRefused(refused[G9], string.Format(Resource("MSG_WRONG_VALUE_INPUT_1"), "Optional_Primary_Embedded_Disabled"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSVideoOption -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSVideoOption -Connection $g9,$g8,$amd");
                 AssertValues(got[G9], "VideoOption=Add-in Video Enabled Embedded Video Disabled|EmbeddedVideoConnection=Always Enabled");
                 AssertValues(got[G8], "VideoOption=Optional Primary Embedded Disabled");
                 AssertValues(got[Amd], "VideoOption=Optional Primary Embedded Disabled");
@@ -277,11 +263,11 @@ namespace SelviDor.Tests
         {
             try
             {
-                Dictionary<string, PSObject> refused = Run("Set-HPBIOSVirtualization -Connection $g9,$g8,$amd -CPU_Virtualization Disabled -SR_IOV Enabled -Intel_VT_d2 Disabled");
+                Dictionary<string, PSObject> refused = servers.ByIP("Set-HPBIOSVirtualization -Connection $g9,$g8,$amd -CPU_Virtualization Disabled -SR_IOV Enabled -Intel_VT_d2 Disabled");
                 Assert.Equal(new[] { Amd }, refused.Keys);
                 AssertRefused(refused[Amd], string.Format(Resource("MSG_PROCESSOR_NOT_MEET_SET"), "Intel_VT_d2"));
 
-                Dictionary<string, PSObject> got = Run("Get-HPBIOSVirtualization -Connection $g9,$g8,$amd");
+                Dictionary<string, PSObject> got = servers.ByIP("Get-HPBIOSVirtualization -Connection $g9,$g8,$amd");
                 AssertValues(got[G9], "CPU_Virtualization=Disabled|SR_IOV=Enabled|Intel_VT_d2=Disabled");
                 AssertValues(got[G8], "CPU_Virtualization=Disabled|SR_IOV=Enabled|Intel_VT_d2=Disabled");
                 AssertValues(got[Amd], "CPU_Virtualization=Enabled|SR_IOV=Disabled|AMD_Vi_IOMMU=Enabled");
