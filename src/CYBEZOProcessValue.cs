@@ -663,7 +663,7 @@ namespace SelviDor
                 if (value.Length > param.parameterMaxLength || value.Length < param.parameterMinLength)
                 {
                     ret = false;
-                    throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_LENGTH"), param.parameterMinLength, param.parameterMaxLength), param.parameterName);
+                    throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_LENGTH"), value, param.parameterName, param.parameterMaxLength), param.parameterName);
                 }
             }
             // Range checking is on when either bound is non-zero. The value must then parse as an
@@ -677,7 +677,7 @@ namespace SelviDor
                 catch
                 {
                     ret = false;
-                    throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_RANGE"), param.parameterMinRange, param.parameterMaxRange), param.parameterName);
+                    throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_RANGE"), value, param.parameterName, param.parameterMinRange, param.parameterMaxRange), param.parameterName);
                 }
                 // Bounds are enforced only when they differ and max is non-zero. Min 1 and max 10
                 // rejects "11", while min 5 with max 0, or min 5 with max 5, only requires a
@@ -690,7 +690,7 @@ namespace SelviDor
                         if (intTmp > param.parameterMaxRange || intTmp < param.parameterMinRange)
                         {
                             ret = false;
-                            throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_RANGE"), param.parameterMinRange, param.parameterMaxRange), param.parameterName);
+                            throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_RANGE"), value, param.parameterName, param.parameterMinRange, param.parameterMaxRange), param.parameterName);
                         }
                     }
 
@@ -707,7 +707,7 @@ namespace SelviDor
 
                     string strRemind = param.parameterValidateValues.GetKeysString();
 
-                    throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT_ACCEPT_VALUE"), strRemind), param.parameterName);
+                    throw new ArgumentException(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_INPUT_ACCEPT_VALUE"), param.parameterName, strRemind), param.parameterName);
                 }
                 else
                 {

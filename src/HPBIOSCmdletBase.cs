@@ -374,7 +374,7 @@ namespace SelviDor
                                     }
                                     else
                                     {
-                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd_credential.parameterValue.GetType().ToString()), pd_credential.parameterName);
+                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), temp_credential, pd_credential.parameterName, typeof(PSCredential).ToString()), pd_credential.parameterName);
                                     }
                                 }
                                 HPBIOSUtil.RetrieveUserPassFromCredential((PSCredential)temp_credential, ref tmp_username, ref tmp_password);
@@ -674,8 +674,8 @@ namespace SelviDor
                 {
                     if (pd.parameterValue == null && pd.parameterNeedInput)
                     {
-                        WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), pd.parameterName));
-                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), pd.parameterName));
+                        WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), "Force", pd.parameterName));
+                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE"), "Force", pd.parameterName));
                     }
                 }
             }
@@ -744,13 +744,13 @@ namespace SelviDor
                                 }
                                 else
                                 {
-                                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), o, pd.parameterName, typeof(String).ToString()), pd.parameterName);
                                 }
                             }
                         }
                         else
                         {
-                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue, pd.parameterName, typeof(String).ToString()), pd.parameterName);
                         }
                     }
                     else if (pd.parameterName == "Connection")
@@ -758,7 +758,7 @@ namespace SelviDor
                         // the input must be given surely
                         if (pd.parameterValue == null)
                         {
-                            throw new ArgumentException(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_NOT_PROVIDED"), pd.parameterName);
+                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_NOT_PROVIDED"), pd.parameterName), pd.parameterName);
                         }
                         // if single connection
                         else if (pd.parameterValue is HPBIOSConnection)
@@ -808,13 +808,13 @@ namespace SelviDor
                                 }
                                 else
                                 {
-                                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                    throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), o, pd.parameterName, typeof(HPBIOSConnection).ToString()), pd.parameterName);
                                 }
                             }
                         }
                         else
                         {
-                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue, pd.parameterName, typeof(HPBIOSConnection).ToString()), pd.parameterName);
                         }
                     }
                     break;
@@ -905,8 +905,8 @@ namespace SelviDor
                                         // if none value for this in array and this is a must-giving parameter under 'Force'
                                         if (f_hasForceParameter && pd.parameterNeedInput)
                                         {
-                                            WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
-                                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
+                                            WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), "Force", pd.parameterName));
+                                            throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), "Force", pd.parameterName));
                                         }
                                         else
                                         {
@@ -939,7 +939,7 @@ namespace SelviDor
                                     }
                                     else
                                     {
-                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), o, pd.parameterName, typeof(String).ToString()), pd.parameterName);
                                     }
                                 }
 
@@ -956,8 +956,8 @@ namespace SelviDor
                                 {
                                     if (f_hasForceParameter && pd.parameterNeedInput)
                                     {
-                                        WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
-                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), pd.parameterName));
+                                        WriteVerbose(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), "Force", pd.parameterName));
+                                        throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAMETER_MISSING_WITH_FORCE2"), "Force", pd.parameterName));
                                     }
                                     else
                                     {
@@ -967,7 +967,7 @@ namespace SelviDor
                             }
                             else
                             {
-                                throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue.GetType().ToString()), pd.parameterName);
+                                throw new ArgumentException(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_INVALID_TYPE"), pd.parameterValue, pd.parameterName, typeof(String).ToString()), pd.parameterName);
                             }
                         }
                     }
@@ -1109,7 +1109,7 @@ namespace SelviDor
             }
             else
             {
-                string mutipleIP = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED"), pd.parameterName);
+                string mutipleIP = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED"), "Connection", pd.parameterName, "Connection");
                 foreach (HPBIOSSSHConnectionRecord oar in bios_record)
                 {
                     mutipleIP += "\n" + oar.Connection.IP;
@@ -1130,11 +1130,11 @@ namespace SelviDor
             }
             else if (pd.parameterMinRange != 0 || pd.parameterMaxRange != 0)
             {
-                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_RANGE"), pd.parameterMinRange, pd.parameterMaxRange);
+                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_RANGE"), pd.parameterName, pd.parameterMinRange, pd.parameterMaxRange);
             }
             else if (pd.parameterMinLength != 0 || pd.parameterMaxLength != 0)
             {
-                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_LENGTH"), pd.parameterMinLength, pd.parameterMaxLength);
+                readValidity = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_VALID_LENGTH"), pd.parameterName, pd.parameterMaxLength);
             }
             // if having more than 1 records which means we are going to set parameter in a series devices, we have to ask whether it is necessary to set the same parameter
             if (count > 1)
@@ -1143,7 +1143,7 @@ namespace SelviDor
                 {
                     if (count != max)
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_SAME_PARAM_PART"), pd.parameterName) + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_SAME_PARAM_PART"), count, max) + "\"");
                     }
                     else
                     {
@@ -1161,7 +1161,7 @@ namespace SelviDor
             {
                 if (pd.parameterName == "Credential")
                 {
-                    tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), "Credential") + "\"");
+                    tmp_output = this.InvokeCommand.InvokeScript("Get-Credential -Message \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), count, "Credential") + "\"");
                     result_read = null;
                     if (tmp_output.Count > 0 && tmp_output[0].BaseObject is PSCredential)
                     {
@@ -1186,7 +1186,7 @@ namespace SelviDor
                 {
                     if (pd.parameterIsPassword)
                     {
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host -AsSecureString \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), pd.parameterName) + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host -AsSecureString \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), count, pd.parameterName) + "\"");
                         // A password is read masked but is stored on the records as a plain
                         // string.
                         tmp_input = CYBEZOProcessValue.SecureStringToString((SecureString)tmp_output[0].BaseObject);
@@ -1194,7 +1194,7 @@ namespace SelviDor
                     else
                     {
                         // please input [option1|option2...]
-                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), pd.parameterName + readValidity) + "\"");
+                        tmp_output = this.InvokeCommand.InvokeScript("Read-Host \"" + String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_ASK_PARAM"), count, pd.parameterName) + readValidity + "\"");
                         tmp_input = tmp_output[0].ToString();
                         tmp_bool = true;
                         // A validator that throws counts as invalid input, so the user is asked

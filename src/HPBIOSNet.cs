@@ -808,7 +808,7 @@ namespace SelviDor
             {
                 // close the connection
                 ssh.Disconnect();
-                throw new Exception(HPBIOSSingletonResource.GetInstance().GetString("MSG_CONNECT_TARGET_NOT_SUPPOT"));
+                throw new Exception(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_CONNECT_TARGET_NOT_SUPPOT"), ip, "iLO"));
             }
         }
 

@@ -182,7 +182,7 @@ namespace SelviDor
                     if (CheckDiskFreeSpace() && CreateISOFolder(_outputImage))
                     {
                         int value = 1;
-                        ProgressRecord progressRecord = new ProgressRecord(1, string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WINPE_IMAGE_CREATING")), string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_IMAGE_CREATE_STATUS"), value));
+                        ProgressRecord progressRecord = new ProgressRecord(1, string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WINPE_IMAGE_CREATING"), _outputImage.ToUpper()), string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_IMAGE_CREATE_STATUS"), value));
 
                         // The batch runs on a worker thread so that this pipeline thread stays
                         // free to call WriteProgress, which PowerShell only accepts from the
@@ -230,7 +230,7 @@ namespace SelviDor
                     {
                         if (Log.IsPresent)
                         {
-                            OutPutPSObject("OK", string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WINPE_PATH"), _outputImage.ToUpper()), _logPath);
+                            OutPutPSObject("OK", string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WINPE_PATH"), OutputImageType, _outputImage.ToUpper()), _logPath);
                         }
                         else
                         {
@@ -239,7 +239,7 @@ namespace SelviDor
                                 File.Delete(_logPath);
                             }
 
-                            OutPutPSObject("OK", string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WINPE_PATH"), _outputImage.ToUpper()), null);
+                            OutPutPSObject("OK", string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WINPE_PATH"), OutputImageType, _outputImage.ToUpper()), null);
                         }
                     }
                     else
