@@ -57,12 +57,24 @@ namespace SelviDor.Tests
             using (UpdateSite site = new UpdateSite("1.0.0.1"))
             using (ModuleHost host = new ModuleHost())
             {
-                // This host has no UI, so Read-Host would fail: a function of that name answers N.
-                host.Run("function global:Read-Host($Prompt) { $global:asked = $Prompt; 'N' }");
-                var output = host.Run("Update-HPBIOSModuleVersion");
+                // This host has no UI, so Read-Host would fail: a function of that name answers.
+                // N does nothing; Y opens the download page (stubs/bin/xdg-open records it).
+                string opened = Path.Combine(Environment.GetEnvironmentVariable("SELVIDOR_STUBS_STATE") ?? "/tmp/selvidor-stubs", "opened");
+                File.Delete(opened);
+                host.Run("function global:Read-Host($Prompt) { $global:asked = $Prompt; $answer }");
+                var output = host.Run("$answer = 'N'; Update-HPBIOSModuleVersion");
                 Assert.Empty(host.LastErrors);
                 Assert.Empty(output);
                 Assert.Equal(" It is an old version. The latest version is 1.0.0.1.", host.Run("$asked").Single().ToString());
+                Assert.False(File.Exists(opened));
+
+                Assert.Empty(host.Run("$answer = 'y'; Update-HPBIOSModuleVersion"));
+                Assert.Empty(host.LastErrors);
+                for (int i = 0; i < 50 && !File.Exists(opened); i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.Equal("http://www.vendor.example/servers/powershell\n", File.ReadAllText(opened));
             }
         }
 

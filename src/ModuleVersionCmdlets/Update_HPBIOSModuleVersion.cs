@@ -122,7 +122,7 @@ namespace SelviDor.ModuleVersionCmdlets
                     // Any other answer does nothing.
                     if (retVal.Equals("YES") || retVal.Equals("Y"))
                     {
-                        System.Diagnostics.Process.Start(CommonConstants.scriptToolDownloadURL);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(CommonConstants.scriptToolDownloadURL) { UseShellExecute = true });
                     }
                 }
                 else
