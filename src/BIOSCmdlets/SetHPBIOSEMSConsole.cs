@@ -60,7 +60,7 @@ namespace SelviDor.BIOSCmdlets
                     {
                         hpbiosRecord.ConrepName.Add(HPBIOSCmdletName.HPBIOSCmdlet_SET_BOOT_ORDER);
                         hpbiosRecord.Status = SelviDortatus.Error;
-                        break;
+                        continue;
                     }
 
                     List<string> result = new List<String>();
@@ -79,7 +79,7 @@ namespace SelviDor.BIOSCmdlets
                         hpbiosRecord.ConrepName.Add(HPBIOSCmdletName.HPBIOSCmdlet_SET_BOOT_ORDER);
                         hpbiosRecord.Status = SelviDortatus.Error;
                         hpbiosRecord.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), sbUnknown.ToString().TrimEnd(',')));
-                        break;
+                        continue;
                     }
 
                     if (!SaveAll(platformNum, processor, romFamily, hpbiosRecord, myConrepDataXml, result))
