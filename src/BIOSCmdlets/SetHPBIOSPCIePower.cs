@@ -460,7 +460,7 @@ namespace SelviDor.BIOSCmdlets
                         // except when it returned false from its catch, which adds none.
                         oar.ConrepName.Add("Intel_PCI_Express_*");
                         oar.Status = SelviDortatus.Error;
-                        break;
+                        continue;
                     }
                     // Get Conrep Data
                     List<string> result = new List<string>();
@@ -486,7 +486,7 @@ namespace SelviDor.BIOSCmdlets
                         oar.ListMessage.Add(
                             String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"),
                             saveConrepFailurePara.ToString().TrimEnd(new char[] { ',' })));
-                        break;
+                        continue;
                     }
                     // Save All
                     if (!SaveAll(serverPlatformNumber, serverProcessorManufacturer, serverRomFamily, oar, conrepXml, result))
