@@ -84,7 +84,7 @@ namespace SelviDor.BIOSCmdlets
                     {
                         oar.ConrepName.Add("");
                         oar.Status = SelviDortatus.Error;
-                        break;
+                        continue;
                     }
 
                     List<String> result = new List<String>();
@@ -102,7 +102,7 @@ namespace SelviDor.BIOSCmdlets
                         oar.Status = SelviDortatus.Error;
                         oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString(
                             "MSG_PLATFORM_NOT_MEET_SET"), _saveConrepFailurePara.ToString().TrimEnd(new char[] { ',' })));
-                        break;
+                        continue;
                     }
 
                     // SaveAll stops at the first failure, so later parameters are not saved and
