@@ -389,7 +389,7 @@ namespace SelviDor
                 {
                     foreach (string ipv4 in ipv4lasts)
                     {
-                        ipv6AddSquare.Add(prefix + ipv6NAS + ipv4 + exp + postfix);
+                        ipv6AddSquare.Add(prefix + ipv6NAS + (ipv6NAS.EndsWith(":") ? "" : ":") + ipv4 + exp + postfix);
                     }
                 }
                 else
@@ -753,7 +753,7 @@ namespace SelviDor
                 String v4 = strIP.Substring(lastIndex + 1);
                 String v4Result = CompleteIPv4(v4);
                 strIP = strIP.Substring(0, lastIndex + 1);
-                String v6Result = CompleteIPv6(strIP, 6);
+                String v6Result = CompleteIPv6(strIP.EndsWith("::") ? strIP : strIP.TrimEnd(':'), 6);
                 ipv4 = v6Result + ":" + v4Result;
             }
             else

@@ -38,6 +38,8 @@ namespace SelviDor.Tests
 
                 Assert.Empty(host.Run("Connect-HPBIOS -IP 10.254.0.3 -Username admin -Password wrong"));
                 Assert.Contains("10.254.0.3", host.LastErrors.Single());
+                Assert.Empty(host.Run("Connect-HPBIOS -IP '::ffff:10.254.0.3' -Username admin -Password wrong"));
+                Assert.Contains("::ffff:10.254.0.3:Permission denied", host.LastErrors.Single());
             }
         }
 
