@@ -44,12 +44,15 @@ namespace SelviDor
             string lpszPassword,
             int dwLogonType,
             int dwLogonProvider,
-            out int phToken
+            out IntPtr phToken
         );
 
         //Kernel32.dll
         [DllImport("Kernel32.dll", SetLastError = true)]
         static extern int GetLastError();
+
+        [DllImport("Kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr hObject);
 
 
         //Return: 
@@ -57,7 +60,7 @@ namespace SelviDor
 
         public static bool LogOnUser(string sDomain, string sUser, string sPassword)
         {
-            int handle;    //id token
+            IntPtr handle;    //id token
             int cnt = 0;
             bool loggedOn = false;
 
@@ -66,7 +69,10 @@ namespace SelviDor
                 loggedOn = HPBIOSUtil.LogonUser(sUser, sDomain, sPassword, LOGON32_LOGON_INTERACTIVE,
                         LOGON32_PROVIDER_DEFAULT, out handle);
                 if (loggedOn)
+                {
+                    CloseHandle(handle);
                     return true;
+                }
 
                 int logonCode = GetLastError();
 
@@ -533,6 +539,10 @@ namespace SelviDor
                 (ManagementBaseObject)__outParams.Properties["Descriptor"].Value;
             List<ManagementBaseObject> __dacl =
                 new List<ManagementBaseObject>();
+            ManagementBaseObject[] __existingDacl =
+                __descriptor.Properties["Dacl"].Value as ManagementBaseObject[];
+            if (__existingDacl != null)
+                __dacl.AddRange(__existingDacl);
             ManagementClass __trusteeClass = new ManagementClass("win32_trustee");
             __trusteeClass.Properties["Name"].Value = username;
             __trusteeClass.Properties["Domain"].Value = null;//if you use it you will get problems with the user, pass null to find all kind of users
