@@ -197,6 +197,7 @@ namespace SelviDor.Data
 
                                     if (dayDifference < minMatchValue)
                                     {
+                                        minMatchValue = dayDifference;
                                         ret = data;
                                     }
                                 }
