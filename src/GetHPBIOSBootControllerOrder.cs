@@ -137,8 +137,8 @@ namespace SelviDor
         /// Resolves one display name per controller by searching the PCI info file text. It finds
         /// the subsystem vendor ID, then the following registry key whose last "&amp;" segment
         /// starts with the bus number, then checks device, slot and bus within the next 8 lines.
-        /// Unresolved controllers get "UnknownPCI". On any exception, one "UnknownPCI" is appended
-        /// and the list is returned as is.
+        /// Unresolved controllers get "UnknownPCI". On any exception, "UnknownPCI" entries are
+        /// appended until the list has one entry per controller ID.
         /// </summary>
         protected List<string> GetPciName(string pciFilePath, List<string> pciidList, List<string> slotNumList, List<string> busNumList)
         {
@@ -318,9 +318,12 @@ namespace SelviDor
             }
             catch
             {
-                // The list can end up shorter than the controller count, and the caller indexes
-                // slotNumList by this list's length.
-                pciNameList.Add("UnknownPCI");
+                // Controllers not yet resolved are listed as unknown so that the list keeps one
+                // entry per controller; the caller indexes slotNumList by this list's length.
+                while (pciNameList.Count < pciidList.Count)
+                {
+                    pciNameList.Add("UnknownPCI");
+                }
                 return pciNameList;
             }
         }
