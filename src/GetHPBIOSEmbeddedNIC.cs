@@ -63,8 +63,8 @@ namespace SelviDor
                                     if (rcuFileContent.ToLower().Contains(nic.ToLower()))
                                     {
                                         connRecord.ConrepName.Add(nicName);
-                                        // Codes other than 00, 01 and 02 add no value, although
-                                        // the name was already added.
+                                        // Codes other than 00, 01 and 02 add no value, and the
+                                        // name added above is removed again.
                                         switch (xn.ChildNodes[i].InnerText.Trim())
                                         {
                                             case "00":
@@ -77,6 +77,7 @@ namespace SelviDor
                                                 connRecord.ConrepValue.Add("iSCSI");
                                                 break;
                                             default:
+                                                connRecord.ConrepName.RemoveAt(connRecord.ConrepName.Count - 1);
                                                 break;
                                         }
                                     }
@@ -107,8 +108,10 @@ namespace SelviDor
         {
             if (File.Exists(HPBIOSUtil.ConvertUNCPath(rcuFilePath)))
             {
-                StreamReader sr = new StreamReader(HPBIOSUtil.ConvertUNCPath(rcuFilePath), System.Text.Encoding.Default);
-                return sr.ReadToEnd();
+                using (StreamReader sr = new StreamReader(HPBIOSUtil.ConvertUNCPath(rcuFilePath), System.Text.Encoding.Default))
+                {
+                    return sr.ReadToEnd();
+                }
             }
             return null;
         }
