@@ -66,7 +66,7 @@ namespace SelviDor
         {
             string result = "";
 
-            for (int i = 0; i < str.Length / 2; i++)
+            while (str.Length >= 2)
             {
                 string temp = "";
                 temp = str.Substring(0, 2).Trim();
