@@ -12,7 +12,7 @@ namespace SelviDor
     /// Get-HPBIOSOneTerabyteMemoryLimit cmdlet
     /// </summary>
     [Cmdlet("Get", "HPBIOSOneTerabyteMemoryLimit")]
-    internal class GetHPBIOSOneTerabyteMemoryLimit : HPBIOSGetSetCmdletBase
+    public class GetHPBIOSOneTerabyteMemoryLimit : HPBIOSGetSetCmdletBase
     {
         /// <summary>
         /// Constructor of GetHPBIOSOneTerabyteMemoryLimit

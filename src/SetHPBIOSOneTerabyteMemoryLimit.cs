@@ -7,7 +7,7 @@ namespace SelviDor
  "Set",
 "HPBIOSOneTerabyteMemoryLimit"
     )]
-    class SetHPBIOSOneTerabyteMemoryLimit : HPBIOSGetSetCmdletBase
+    public class SetHPBIOSOneTerabyteMemoryLimit : HPBIOSGetSetCmdletBase
     {
         private object m_OneTerabyt_MemoryLimit;
         [ValidateSetAttribute(

@@ -14,8 +14,8 @@ namespace SelviDor.Tests
                 Assert.Contains("Connect-HPBIOS", names);
                 Assert.Contains("Disconnect-HPBIOSAllConnection", names);
                 Assert.Contains("Set-CYBEZOMemoryChannel", names);
-                Assert.Equal(44, names.Count(n => n.StartsWith("Get-")));
-                Assert.Equal(42, names.Count(n => n.StartsWith("Set-")));
+                Assert.Equal(45, names.Count(n => n.StartsWith("Get-")));
+                Assert.Equal(43, names.Count(n => n.StartsWith("Set-")));
 
                 var info = host.Run("Get-HPBIOSModuleVersion").Single();
                 Assert.Equal("SelviDor", info.Properties["Name"].Value);
