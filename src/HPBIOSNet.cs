@@ -364,6 +364,10 @@ namespace SelviDor
                 
                 cmd = "\"" + Path.Combine(oar.Connection.ConnectionInfo.ShareFolder, "scripts\\ForGetSet.bat") + "\" LocalHost " + timestampstring + " " + "CONREP_GET";
                 HPBIOSUtil.RunCommandLine(cmd, 30000);
+                oar.Connection.ConnectionInfo.ConrepDataFile = oar.Connection.ConnectionInfo.ShareFolder + "\\min_conrep\\conrep" + timestampstring + ".dat";
+                oar.Connection.ConnectionInfo.ConrepOutputFile = oar.Connection.ConnectionInfo.ShareFolder + "\\min_conrep\\conrep_output" + timestampstring + ".txt";
+                AddNewConnectionFilesAndRemoveOldFiles(oar.Connection, true);
+                return CheckForConrepExecution(oar);
             }
             /*for HPBIOS via iLO */
             else if (oar.Connection.TargetType == HPBIOSTargetType.iLOWinPE)
@@ -433,6 +437,7 @@ namespace SelviDor
             {
                 cmd = "\"" + Path.Combine(oar.Connection.ConnectionInfo.ShareFolder, "scripts\\ForGetSet.bat") + "\" LocalHost " + timestampstring + " " + "CONREP_SET";
                 HPBIOSUtil.RunCommandLine(cmd, 30000);
+                return CheckForConrepExecution(oar);
             }
             else if (oar.Connection.TargetType == HPBIOSTargetType.iLOWinPE)
             {
