@@ -205,8 +205,8 @@ namespace SelviDor
             /// </summary>
             public bool ProcessDependency(string conrepdatfile, ref List<string> changedsection)
             {
-                // A dependency without a target never blocks anything.
-                if (this.DependencyFor == null || this.DependencyFor == "")
+                // A dependency without a target or without source terms never blocks anything.
+                if (this.DependencyFor == null || this.DependencyFor == "" || this.MapFromAttributes == null)
                     return true;
 
                 // Without a readable settings file, no rule is evaluated and nothing is blocked.
