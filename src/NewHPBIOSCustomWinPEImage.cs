@@ -561,7 +561,7 @@ namespace SelviDor
                         // batch gets its parent folder.
                         lines[lineNum] = "Set BIOS_Install_Path=" + _hpbiosInstallPath.ToLower().Replace("scripts\\", "").Trim();
                     }
-                    else if (lines[lineNum].ToUpper().Contains("MAKEWINPEMEDIA /ISO"))
+                    else if (lines[lineNum].ToUpper().Contains("MAKEWINPEMEDIA /ISO") || lines[lineNum].ToUpper().Contains("MAKEWINPEMEDIA /UFD"))
                     {
                         if (OutputImageType.ToUpper().Equals("ISO_FILE"))
                         {
