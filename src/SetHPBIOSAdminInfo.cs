@@ -104,7 +104,7 @@ namespace SelviDor
                         oar.ConrepName.Add("IMD_AdminPager");
                         oar.Status = SelviDortatus.Error;
                         oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "AdminPagerNumber"));
-                        break;
+                        continue;
                     }
 
 
