@@ -66,7 +66,7 @@ namespace SelviDor
                         oar.Status = SelviDortatus.Error;
                         oar.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WRONG_VALUE_INPUT_1"), oar.Parameters["AdvancedMemoryProtection"].ToString(), "AdvancedMemoryProtection", oar.Connection.ConnectionInfo.OriginatingPlatform));
 
-                        break;
+                        continue;
                     }
 
                     //Init Other Parameters' value;
