@@ -252,7 +252,7 @@ namespace SelviDor
                             r.Status = SelviDortatus.Error;
                             r.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PROCESSOR_NOT_MEET_SET"), notMeetBuidler2));
                         }
-                        break;
+                        continue;
                     }
                     #endregion
 
