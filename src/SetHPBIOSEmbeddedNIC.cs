@@ -311,7 +311,7 @@ iSCSI Boot
                         {
                             connToServer.Status = SelviDortatus.Error;
                             connToServer.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET")));
-                            break;
+                            continue;
                         }
                         // Read once per record and reused for all sixteen support checks. It is
                         // null when the RCU file does not exist.
@@ -667,7 +667,7 @@ iSCSI Boot
                         connToServer.ConrepName.Add("Embedded_NIC");
                         connToServer.Status = SelviDortatus.Error;
                         connToServer.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET")));
-                        break;
+                        continue;
                     }
                     // Any unsupported parameter above has set Error, and in that case the set
                     // command is not run at all. By this point the values for the supported
