@@ -74,7 +74,7 @@ namespace SelviDor
                             {
                                 ConnectionRecord.Status = SelviDortatus.Error;
                                 ConnectionRecord.ListMessage.Add("Wrong devices in the IPLOrder.\nSupported devices are: " + defaultBootOrder);
-                                break;
+                                continue;
                             }
                             else if (CheckDeviceExist(svrDevices, input))
                             {
@@ -100,21 +100,21 @@ namespace SelviDor
                                         ConnectionRecord.Status = SelviDortatus.Error;
                                         ConnectionRecord.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "IPLOrder"));
                                     }
-                                    break;
+                                    continue;
                                 }
                             }
                             else
                             {
                                 ConnectionRecord.Status = SelviDortatus.Error;
                                 ConnectionRecord.ListMessage.Add("Wrong devices in the IPLOrder.\nSupported devices are: " + defaultBootOrder);
-                                break;
+                                continue;
                             }
                         }
                         else
                         {
                             ConnectionRecord.Status = SelviDortatus.Error;
                             ConnectionRecord.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "IPLOrder"));
-                            break;
+                            continue;
                         }
                     }
                 }
@@ -235,7 +235,7 @@ namespace SelviDor
         private string ConvertCurrentBootOrder(string str)
         {
             string current = "";
-            for (int i = 0; i < (str.Length / 2); i++)
+            while (str.Length >= 2)
             {
                 string s = "";
                 s = str.Substring(0, 2).Trim();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -280,6 +281,30 @@ namespace SelviDor.Tests
             finally
             {
                 Run("Set-HPBIOSIPLOrder -Connection $g8,$amd -IPLOrder 'cdrom floppy usb hd pxe-04'");
+            }
+        }
+
+        [Fact]
+        public void IPLOrderKeepsEveryDeviceOfAServerWithNineBootDevices()
+        {
+            // The server's own settings (the stand-in's copy) list nine boot devices.
+            string file = Path.Combine(Environment.GetEnvironmentVariable("SELVIDOR_STUBS_STATE") ?? "/tmp/selvidor-stubs", "scratch", Amd, "gen8-amd.xml");
+            string stored = File.ReadAllText(file);
+            try
+            {
+                string nine = stored;
+                for (int i = 5; i <= 8; i++)
+                {
+                    nine = nine.Replace("<Index" + i + ">ff<", "<Index" + i + ">0" + i + "<");
+                }
+                File.WriteAllText(file, nine);
+                Check(servers.ByIP("Get-HPBIOSIPLOrder -Connection $amd")[Amd], "IPLOrder=cdrom floppy usb hd pxe-04 pxe-05 pxe-06 pxe-07 pxe-08");
+                Assert.Empty(Run("Set-HPBIOSIPLOrder -Connection $amd -IPLOrder 'pxe-08 cdrom floppy usb hd pxe-04 pxe-05 pxe-06 pxe-07'"));
+                Check(servers.ByIP("Get-HPBIOSIPLOrder -Connection $amd")[Amd], "IPLOrder=pxe-08 cdrom floppy usb hd pxe-04 pxe-05 pxe-06 pxe-07");
+            }
+            finally
+            {
+                File.WriteAllText(file, stored);
             }
         }
 
