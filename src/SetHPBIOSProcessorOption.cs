@@ -178,7 +178,7 @@ namespace SelviDor
                     }
 
                     if (connectionRecord.Status == SelviDortatus.Error) {
-                        break;
+                        continue;
                     }
 
                     // The mappings must be in place before the CheckInputByServSpecific calls
