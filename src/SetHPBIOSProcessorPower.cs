@@ -267,9 +267,9 @@ namespace SelviDor
                             oar.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), unmatchParaName));
                         }
 
-                        // break leaves the whole foreach, not just this record, so no record after
-                        // one that fails a platform check is processed.
-                        break;
+                        // continue skips only this record, so the records after one that fails a
+                        // platform check are still processed.
+                        continue;
                     }
 
                     // Mappings are registered only after the record has passed every platform
@@ -277,7 +277,7 @@ namespace SelviDor
                     InitInputMapping(oar);
 
                     // A failed input check skips this record with continue, with no GET or SET.
-                    // Unlike a platform failure, the remaining records still run.
+                    // As with a platform failure, the remaining records still run.
                     if (!CheckInputByServSpecific(oar, "IntelMinimumProcessorIdlePowerState"))
                     {
                         continue;
