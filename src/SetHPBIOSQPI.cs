@@ -92,9 +92,9 @@ namespace SelviDor
                             oar.ConrepName.Add("QPI_Snoop_Configuration");
                             oar.Status = SelviDortatus.Error;
                             oar.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "QPISnoopConfiguration"));
-                            // break ends the whole foreach, so no record after a generation 8
-                            // snoop request is processed.
-                            break;
+                            // continue skips only this record; the following records are still
+                            // processed.
+                            continue;
                         }
 
                         InitInputMapping(oar);
