@@ -205,7 +205,7 @@ namespace SelviDor
                     {
                         entry.ConrepName.Add("TPM_Binding_Gen9");
                         entry.ListMessage.Add(String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), strRestNotSet));
-                        break;
+                        continue;
                     }
                     // Mappings are added only for records that passed the platform checks, and
                     // before any CheckInputByServSpecific call.
