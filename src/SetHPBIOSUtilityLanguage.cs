@@ -57,7 +57,7 @@ namespace SelviDor
                         r.Status = SelviDortatus.Error;
                         r.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_WRONG_VALUE_INPUT_1"),
                             r.Parameters["Language"].ToString(), "Language", r.Connection.ConnectionInfo.OriginatingPlatform));
-                        break;
+                        continue;
                     }
                     // The mapping sends the Language parameter to the RBSU_Language section only.
                     InitInputMapping(r);
