@@ -109,7 +109,7 @@ namespace SelviDor
                     // mapping is built or any data file is fetched.
                     if (r.Status == SelviDortatus.Error)
                     {
-                        break;
+                        continue;
                     }
 
                     InitInputMapping(r);
