@@ -129,7 +129,7 @@ namespace SelviDor
                             oar.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PROCESSOR_NOT_MEET_SET"), sError));
                         }
 
-                        break;
+                        continue;
                     }
 
                     // The mapping must be in place before CheckInputByServSpecific, which runs for
