@@ -71,11 +71,11 @@ namespace SelviDor.Utility
         );
 
         [DllImport("advapi32.dll", SetLastError = true, PreserveSig = true)]
-        static extern long LsaAddAccountRights(
+        static extern uint LsaAddAccountRights(
             IntPtr PolicyHandle,
             IntPtr AccountSid,
             LSA_UNICODE_STRING[] UserRights,
-            long CountOfRights
+            uint CountOfRights
             );
 
         [DllImport("advapi32", CharSet = CharSet.Unicode, SetLastError = true)]
@@ -84,7 +84,7 @@ namespace SelviDor.Utility
             IntPtr pSID,
             bool allRights,
             LSA_UNICODE_STRING[] UserRights,
-            long CountOfRights);
+            uint CountOfRights);
 
         [DllImport("advapi32")]
         public static extern void FreeSid(IntPtr pSid);
@@ -101,7 +101,7 @@ namespace SelviDor.Utility
         static extern int GetLastError();
 
         [DllImport("advapi32.dll")]
-        static extern long LsaNtStatusToWinError(long status);
+        static extern uint LsaNtStatusToWinError(uint status);
 
         /// <summary>
         /// Returns a Win32 error code, where 0 means success. The empty system name sends the
@@ -177,7 +177,7 @@ namespace SelviDor.Utility
                     }};
 
                     // Finally call LSA with the needed information.
-                    long lsaReturn;
+                    uint lsaReturn;
                     if (addAccountRight == true)
                     {
                         lsaReturn = LsaAddAccountRights(policyHandle, sid, ntPrivilegeStringArray, 1);
@@ -195,7 +195,7 @@ namespace SelviDor.Utility
                     LsaClose(policyHandle);
                 }
 
-                FreeSid(sid);
+                Marshal.FreeHGlobal(sid);
             }
 
             return result;
