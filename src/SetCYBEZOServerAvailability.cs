@@ -159,7 +159,7 @@ namespace SelviDor
                             oar.ConrepName.Add("POST_F1_Prompt");
                             oar.Status = SelviDortatus.Error;
                             oar.ListMessage.Add(string.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PLATFORM_NOT_MEET_SET"), "POSTF1Prompt"));
-                            break;
+                            continue;
                         }
                     }
                     // Fills this record's parameter-to-setting maps. It uses Add, so it runs once
