@@ -921,8 +921,10 @@ iSCSI Boot
         {
             if (File.Exists(HPBIOSUtil.ConvertUNCPath(rcuFilePath)))
             {
-                StreamReader sr = new StreamReader(HPBIOSUtil.ConvertUNCPath(rcuFilePath), Encoding.Default);
-                return sr.ReadToEnd();
+                using (StreamReader sr = new StreamReader(HPBIOSUtil.ConvertUNCPath(rcuFilePath), Encoding.Default))
+                {
+                    return sr.ReadToEnd();
+                }
             }
             else
             {
