@@ -490,14 +490,18 @@ namespace SelviDor
 
                 using (Process process = Process.Start(startInfo))
                 {
-                    output = process.StandardOutput.ReadToEnd();
+                    var readTask = process.StandardOutput.ReadToEndAsync();
                     if (milliseconds <= 0)
                     {
                         process.WaitForExit();
+                        output = readTask.Result;
                     }
                     else
                     {
-                        process.WaitForExit(milliseconds);
+                        if (process.WaitForExit(milliseconds) && readTask.Wait(milliseconds))
+                        {
+                            output = readTask.Result;
+                        }
                     }
                 }
             }
