@@ -59,7 +59,7 @@ namespace SelviDor.Tests
             {
                 // This host has no UI, so Read-Host would fail: a function of that name answers.
                 // N does nothing; Y opens the download page (stubs/bin/xdg-open records it).
-                string opened = Path.Combine(Environment.GetEnvironmentVariable("SELVIDOR_STUBS_STATE") ?? "/tmp/selvidor-stubs", "opened");
+                string opened = Path.Combine(ServerFixture.StubsState, "opened");
                 File.Delete(opened);
                 host.Run("function global:Read-Host($Prompt) { $global:asked = $Prompt; $answer }");
                 var output = host.Run("$answer = 'N'; Update-HPBIOSModuleVersion");

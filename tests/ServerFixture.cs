@@ -19,6 +19,11 @@ namespace SelviDor.Tests
         public const string G8 = "10.254.0.3";
         public const string Amd = "10.254.0.4";
 
+        /// <summary>
+        /// The stand-ins' state folder, as stubs/servers.sh names it.
+        /// </summary>
+        public static readonly string StubsState = Environment.GetEnvironmentVariable("SELVIDOR_STUBS_STATE") ?? "/tmp/selvidor-stubs";
+
         public const string Connect =
             "$pw = ConvertTo-SecureString 'admin-pass' -AsPlainText -Force; " +
             "$cred = [pscredential]::new('admin', $pw); " +

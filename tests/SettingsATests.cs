@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -288,7 +287,7 @@ namespace SelviDor.Tests
         public void IPLOrderKeepsEveryDeviceOfAServerWithNineBootDevices()
         {
             // The server's own settings (the stand-in's copy) list nine boot devices.
-            string file = Path.Combine(Environment.GetEnvironmentVariable("SELVIDOR_STUBS_STATE") ?? "/tmp/selvidor-stubs", "scratch", Amd, "gen8-amd.xml");
+            string file = Path.Combine(StubsState, "scratch", Amd, "gen8-amd.xml");
             string stored = File.ReadAllText(file);
             try
             {
