@@ -171,8 +171,8 @@ namespace SelviDor {
                     {
                         oar.ConrepName.Add("Collaborative_Power_Control");
                         oar.ConrepValue.Add(GetConrepValue(ref result, oar.Connection.ConnectionInfo.ConrepDataFile, oar.ConrepName[oar.ConrepName.Count - 1]));
+                        oar.ConrepName[oar.ConrepName.Count - 1] = "CollaborativePowerControl";
                     }
-                    oar.ConrepName[oar.ConrepName.Count - 1] = "CollaborativePowerControl";
 
                     oar.Result = result;
                 }
