@@ -269,10 +269,6 @@ namespace SelviDor
                             bvalid = (bvalid == false) ? false : bTerm;
                         else if (mi.MapTerms == "||")
                             bvalid = (bvalid == true) ? true : bTerm;
-                        // Evaluation stops at the first point where the combined result is false,
-                        // so later terms are not read and the dependency does not apply.
-                        if (!bvalid)
-                            break;
                     }
 
                     if (bvalid)

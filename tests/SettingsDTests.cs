@@ -277,5 +277,19 @@ namespace SelviDor.Tests
                 servers.Host.Run("Set-HPBIOSVirtualization -Connection $g9,$g8 -CPU_Virtualization Enabled -SR_IOV Disabled -Intel_VT_d2 Enabled");
             }
         }
+
+        [Fact]
+        public void ASchemaDependencyAppliesWhenATermJoinedByOrHolds()
+        {
+            // HwPrefetcher == Disabled is false, || AdjSecPrefetch == Disabled is true: DcuStreamPrefetcher becomes Disabled.
+            string file = Path.Combine(Path.GetTempPath(), "selvidor-dependency.xml");
+            File.WriteAllText(file, "<Conrep><Section name=\"HW_Prefetch\">Enabled</Section><Section name=\"Adjacent_Sector_Prefetch\">Disabled</Section><Section name=\"DCU_Prefetcher\">Enabled</Section></Conrep>");
+            servers.Host.Run("$term = @{MapFromProperty='CurrentValue'; MapFromCondition='=='; MapFromValue='Disabled'}; " +
+                "$dependency = [SelviDor.HPRESTSchemaData+RESTDependency]::new([pscustomobject]@{DependencyFor='DcuStreamPrefetcher'; Dependency=[pscustomobject]@{" +
+                "MapToAttribute='DcuStreamPrefetcher'; MapToProperty='CurrentValue'; MapToValue='Disabled'; " +
+                "MapFrom=@([pscustomobject]($term + @{MapFromAttribute='HwPrefetcher'}), [pscustomobject]($term + @{MapFromAttribute='AdjSecPrefetch'; MapTerms='||'}))}}); " +
+                "$dependency.ProcessDependency('" + file + "', [ref][System.Collections.Generic.List[string]]::new())");
+            Assert.Equal("Disabled", XDocument.Load(file).Root.Elements("Section").Single(e => (string)e.Attribute("name") == "DCU_Prefetcher").Value);
+        }
     }
 }
