@@ -1012,7 +1012,7 @@ namespace SelviDor
                         {
                             HPBIOSSSHConnectionRecord new_rec = new HPBIOSSSHConnectionRecord();
                             new_rec.IP = ip;
-                            new_rec.Parameters = oar.Parameters;
+                            new_rec.Parameters = (Hashtable)oar.Parameters.Clone();
                             new_rec.Parameters[parameterName] = ip;
                             new_CYBEZORecords.Add(new_rec);
                         }
@@ -1024,7 +1024,7 @@ namespace SelviDor
                         {
                             HPBIOSSSHConnectionRecord new_rec = new HPBIOSSSHConnectionRecord();
                             new_rec.IP = ip6;
-                            new_rec.Parameters = oar.Parameters;
+                            new_rec.Parameters = (Hashtable)oar.Parameters.Clone();
                             new_rec.Parameters[parameterName] = ip6;
                             new_CYBEZORecords.Add(new_rec);
                         }
@@ -1034,7 +1034,7 @@ namespace SelviDor
                 {
                     HPBIOSSSHConnectionRecord new_rec = new HPBIOSSSHConnectionRecord();
                     new_rec.Hostname = oar.IP;
-                    new_rec.Parameters = oar.Parameters;
+                    new_rec.Parameters = (Hashtable)oar.Parameters.Clone();
                     new_rec.Parameters[parameterName] = oar.IP;
                     new_CYBEZORecords.Add(new_rec);
                 }
@@ -1081,12 +1081,11 @@ namespace SelviDor
                         if (tmp_records.Count > 0)
                         {
                             // StartInteractiveProcess adds the value to these same record objects.
-                            // The last tmp_records.Count entries are then removed and the prompted
-                            // records appended. For example, with 5 records where records 3 and 4
-                            // lack the value, the last two entries are removed and those two are
-                            // appended again.
+                            // The prompted records are then removed and appended again. For
+                            // example, with 5 records where records 3 and 4 lack the value, those
+                            // two move to the end.
                             this.StartInteractiveProcess(ref tmp_records, pd);
-                            this.m_CYBEZORecords.RemoveRange(this.m_CYBEZORecords.Count - tmp_records.Count, tmp_records.Count);
+                            this.m_CYBEZORecords.RemoveAll(tmp_records.Contains);
                             this.m_CYBEZORecords.AddRange(tmp_records);
                         }
                     }
@@ -1112,7 +1111,8 @@ namespace SelviDor
                 string mutipleIP = String.Format(HPBIOSSingletonResource.GetInstance().GetString("MSG_PARAM_NOT_PROVIDED"), "Connection", pd.parameterName, "Connection");
                 foreach (HPBIOSSSHConnectionRecord oar in bios_record)
                 {
-                    mutipleIP += "\n" + oar.Connection.IP;
+                    // Connect records have no connection yet; they carry the address as typed.
+                    mutipleIP += "\n" + (oar.Connection != null ? oar.Connection.IP : oar.IP);
                 }
                 // The list goes in as a script argument, so its newlines and any quotes are not
                 // parsed as script text.

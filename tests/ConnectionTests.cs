@@ -36,6 +36,11 @@ namespace SelviDor.Tests
                 var range = host.Run("$r = Connect-HPBIOS -IP 10.254.0.2-3 -Username admin -Password admin-pass; $r; Disconnect-HPBIOS -Connection $r");
                 Assert.Equal(new[] { "10.254.0.2", "10.254.0.3" }, range.Select(c => (string)Property(c, "IP")).OrderBy(ip => ip));
 
+                // One password for three addresses: this host has no UI, so Read-Host answers "y" (the same value for the other two), then the password.
+                host.Run("$answers = [System.Collections.Queue]::new(@('y', 'admin-pass')); function global:Read-Host([switch]$AsSecureString) { $a = $answers.Dequeue(); if ($AsSecureString) { ConvertTo-SecureString $a -AsPlainText -Force } else { $a } }");
+                var three = host.Run("$t = Connect-HPBIOS -IP 10.254.0.2,10.254.0.3,10.254.0.4 -Username admin -Password @('admin-pass'); $t; Disconnect-HPBIOS -Connection $t");
+                Assert.Equal(new[] { "10.254.0.2", "10.254.0.3", "10.254.0.4" }, three.Select(c => (string)Property(c, "IP")).OrderBy(ip => ip));
+
                 Assert.Empty(host.Run("Connect-HPBIOS -IP 10.254.0.3 -Username admin -Password wrong"));
                 Assert.Contains("10.254.0.3", host.LastErrors.Single());
                 Assert.Empty(host.Run("Connect-HPBIOS -IP '::ffff:10.254.0.3' -Username admin -Password wrong"));

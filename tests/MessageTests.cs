@@ -43,6 +43,13 @@ namespace SelviDor.Tests
                 Assert.StartsWith("Please you input 2 values for the list parameter", servers.Host.Run("$asked[1]").Single().ToString());
                 var got = servers.ByIP("Get-HPBIOSPowerRegulator -Connection $g9,$g8");
                 Assert.All(new[] { ServerFixture.G9, ServerFixture.G8 }, ip => Assert.Equal("HP Static High Performance Mode", ServerFixture.Property(got[ip], "HPPowerRegulator")));
+
+                // Only the first piped record lacks the value: it is asked for, and the second keeps its own.
+                servers.Host.Run("$answers.Enqueue('Static_Low_Power'); [pscustomobject]@{Connection = $g9}, [pscustomobject]@{Connection = $g8; Regulator = 'OS_Control'} | Set-HPBIOSPowerRegulator");
+                Assert.Empty(servers.Host.LastErrors);
+                got = servers.ByIP("Get-HPBIOSPowerRegulator -Connection $g9,$g8");
+                Assert.Equal("HP Static Low Power Mode", ServerFixture.Property(got[ServerFixture.G9], "HPPowerRegulator"));
+                Assert.Equal("OS Control Mode", ServerFixture.Property(got[ServerFixture.G8], "HPPowerRegulator"));
             }
             finally
             {
