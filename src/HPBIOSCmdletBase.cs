@@ -1034,7 +1034,7 @@ namespace SelviDor
                 {
                     HPBIOSSSHConnectionRecord new_rec = new HPBIOSSSHConnectionRecord();
                     new_rec.Hostname = oar.IP;
-                    new_rec.Parameters = (Hashtable)oar.Parameters.Clone();
+                    new_rec.Parameters = oar.Parameters;
                     new_rec.Parameters[parameterName] = oar.IP;
                     new_CYBEZORecords.Add(new_rec);
                 }
